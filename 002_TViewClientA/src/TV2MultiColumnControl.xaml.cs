@@ -1,0 +1,20 @@
+using ActiproSoftware.Windows.Controls.Docking;
+using System.Windows;
+using System.Windows.Controls;
+using TomsToolbox.Wpf.Composition.AttributedModel;
+using TViewClient;
+
+namespace TViewClient_A
+{
+    public partial class TV2MultiColumnControl: UserControl
+    {
+        /// <summary>
+        /// Markup only: a single ItemsControl named TopItemsControl.
+        /// </summary>
+        public TV2MultiColumnControl()
+        {
+            
+            InitializeComponent();
+        }
+    }
+}

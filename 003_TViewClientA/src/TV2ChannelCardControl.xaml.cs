@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TViewClient_A
+{
+    /// <summary>
+    /// Interaction logic for TV2ChannelCardControl.xaml
+    /// </summary>
+    public partial class TV2ChannelCardControl : UserControl
+    {
+        public TV2ChannelCardControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Net.Sockets;
+
+namespace TViewClient_A
+{
+    public  class TViewSessionParameters
+    {
+        private static TViewSessionParameters _instance;
+        public static TViewSessionParameters Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new TViewSessionParameters();
+                }
+                return _instance;
+            }
+        }
+
+        public String UserId { get; set; }
+
+        public Int64  SessionId { get; set; }
+
+        private TViewSessionParameters()
+        {
+           
+        }
+    }
+}

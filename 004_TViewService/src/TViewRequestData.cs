@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TViewService
+{
+    [Serializable]
+    public class TViewRequestData : TViewClientRequest
+    {
+        public string deviceSerial;
+        public string sensorSerial;
+        public DateTime startTime = new DateTime();
+        public DateTime endTime = new DateTime();
+
+        public TViewRequestData()
+        {
+            
+        }
+
+        /// <summary>
+        /// The entry point into this class, when the message is given
+        /// to the TViewServer by the client (through TViewAccessor).
+        /// Therfore, this is the only code that is called when the server 
+        /// handles this request
+        /// </summary>
+        /// <returns>The TViewServerResponse object that has serialized information</returns>
+        internal override TViewServerResponse Process()
+        {
+            string downloadsPath = TViewServerConfigurationSys.Instance.dataPath + "\\Downloads\\";
+            string filePath = downloadsPath + "TV2" + deviceSerial +"\\Sensor"+sensorSerial;
+
+            if (!IsInsideFolder(downloadsPath, filePath))
+            {
+                return new TViewRequestDataResponse();
+            }
+
+            string targetFile = filePath + "/" + startTime.ToString("MMM-yyyy") + " log.txt";
+
+            if (!System.IO.File.Exists(targetFile))
+            {
+                return new TViewRequestDataResponse();
+            }
+
+            string[] lines = System.IO.File.ReadAllLines(targetFile);
+            TViewSample tempSample = new TViewSample();
+            tempSample.TViewTimeStamp = startTime;
+            List<TViewSample> outList = new List<TViewSample>();
+            try
+            {
+                do
+                {
+
+                    foreach (string line in lines)
+                    {
+                        try
+                        {
+                            tempSample = TViewSample.FromString(line);
+                            // Ignore samples at old file, since this can get the
+                            // last sample from the last time
+                            if (tempSample.TViewTimeStamp > startTime)
+                                outList.Add(tempSample);
+                            // This will get the time outside the scope of the sensor
+                            // info. This helps graphing by making sure we have samples
+                            // to match our time elements.
+                            if (tempSample.TViewTimeStamp > endTime)
+                                break;
+                        }
+                        catch(Exception)
+                        {
+
+                        }
+                    }
+                    // Get the next file
+                    if (tempSample.TViewTimeStamp >= endTime)
+                        break;
+                    else
+                    {
+                        DateTime fileUpdate = tempSample.TViewTimeStamp.AddMonths(1);
+                        targetFile = filePath + "/" + fileUpdate.ToString("MMM-yyyy") + " log.txt";
+                        try
+                        {
+                            lines = System.IO.File.ReadAllLines(targetFile);
+                        }
+                        catch(Exception)
+                        {
+                            // if we land here, then the file doesn't exist.
+                            break;
+                        }
+                    }
+                } while (tempSample.TViewTimeStamp < endTime);
+            } catch (Exception)
+            {
+
+            }
+            TViewRequestDataResponse actualResponse = new TViewRequestDataResponse();
+            actualResponse.samples = outList;
+            return actualResponse;
+        }
+
+        private static bool IsInsideFolder(string baseFolder, string path)
+        {
+            try
+            {
+                string root = System.IO.Path.GetFullPath(baseFolder).TrimEnd(
+                    System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar)
+                    + System.IO.Path.DirectorySeparatorChar;
+                return System.IO.Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+    }
+}
