@@ -2,23 +2,6 @@ using System;
 
 namespace TViewService
 {
-    public enum AlarmType: Int32
-    {
-        AlarmStart0 = 0,
-        AlarmEnd0,
-        SensorDisconnect,
-        LastReview,
-        ACOn,
-        ACOff,
-        MissingSample,
-        AlertLow,
-        AlertHigh,
-        AlarmStart1,
-        AlarmEnd1,
-        UserEndedAlarm,
-        AlarmTypeMaximum
-    };
-
     public static class AlarmTypeShortName
     {
         public static string ToFriendlyString(AlarmType alarmType)

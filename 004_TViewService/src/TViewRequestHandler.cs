@@ -44,7 +44,8 @@ namespace TViewService
                 {
                     if (server.Pending())
                     {
-                        TcpClient client = server.AcceptTcpClient();
+                        using (TcpClient client = server.AcceptTcpClient())
+                        {
                         IPAddress remoteAddress = ((IPEndPoint)client.Client.RemoteEndPoint).Address;
                         string remoteAddressStr = remoteAddress.ToString();
                         NetworkStream stream = client.GetStream();
@@ -53,6 +54,7 @@ namespace TViewService
                         byte[] serverResponse = ProcessRequest(buffer);
 
                         stream.Write(serverResponse, 0, serverResponse.Length);
+                        }
 
                     }
                 }
@@ -87,7 +89,15 @@ namespace TViewService
             }
             else
             {
-                response = clientRequest.Process();
+                try
+                {
+                    response = clientRequest.Process();
+                }
+                catch (Exception ex)
+                {
+                    LogService.Instance.LogEvent(clientRequest.SessionId, "Request {0} failed: {1}", clientRequest.GetType().Name, ex.ToString());
+                    response = new TViewServerError { SessionId = clientRequest.SessionId, Ex = new Exception(ex.Message) };
+                }
             }
 
             return TViewServerResponse.Serialize(response);

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Xml.Serialization;
+using TViewService;
+using Xunit;
+
+namespace TViewService.Tests
+{
+    /// <summary>
+    /// The service's request handler on a free port, with its data folder in a new temporary folder.
+    /// </summary>
+    public class ServiceFixture
+    {
+        public string DataFolder { get; private set; }
+        public int Port { get; private set; }
+
+        public ServiceFixture()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "tview-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("ProgramData", root);
+            DataFolder = Path.Combine(root, "ELVORA");
+            Directory.CreateDirectory(DataFolder);
+            Port = FreePort();
+            using (FileStream fs = File.Create(Path.Combine(DataFolder, "Config.xml")))
+                new XmlSerializer(typeof(TViewServerConfigurationSysData)).Serialize(fs, new TViewServerConfigurationSysData { ClientIPPort = Port });
+            TViewRequestHandler handler = new TViewRequestHandler();
+            new Thread(handler.ProcessRequestLoop) { IsBackground = true }.Start();
+        }
+
+        public static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public TViewServerResponse Send(TViewClientRequest request)
+        {
+            using (TcpClient client = new TcpClient("127.0.0.1", Port))
+            {
+                byte[] data = TViewClientRequest.Serialize(request);
+                client.GetStream().Write(data, 0, data.Length);
+                MemoryStream reply = new MemoryStream();
+                client.GetStream().CopyTo(reply);
+                return TViewServerResponse.Deserialize(reply.ToArray());
+            }
+        }
+
+        public long Logon(string user = "admin", string password = "admin")
+        {
+            TViewServerResponse response = Send(new TViewLogonMessage { UserID = user, Password = password });
+            return response is TViewLogonSuccessful ? response.SessionId : 0;
+        }
+    }
+
+    [CollectionDefinition("service")]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture>
+    {
+    }
+}
