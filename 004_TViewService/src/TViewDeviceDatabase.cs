@@ -81,11 +81,12 @@ namespace TViewService
             running.ForEach(t => t.Abort());
         }
 
-        /// <summary>One ProcessDownloadLoop thread per registered device.</summary>
+        /// <summary>One ProcessDownloadLoop thread per registered device; a bulk download cut off by a stop is not resumed.</summary>
         public void StartDownloads()
         {
             foreach (TViewDBDeviceInfo device in GetRegisteredTV2sFullInfo())
             {
+                device.ActiveDownload = false;
                 TViewDownloadThread download = new TViewDownloadThread(device);
                 StartThread(device.SerialNumber, download.ProcessDownloadLoop);
             }

@@ -90,6 +90,7 @@ namespace TViewService
                     catch 
                     {
                         LogService.Instance.LogEvent(0, "Current Readings parse error");
+                        Thread.Sleep(sleepTime);
                         continue;
                     }
                     
@@ -109,6 +110,7 @@ namespace TViewService
                     catch 
                     {
                         LogService.Instance.LogEvent(0, "Alarm settings parse error");
+                        Thread.Sleep(sleepTime);
                         continue;
                     }
                     
@@ -257,7 +259,7 @@ namespace TViewService
                             channel.MaxLevelDuration = _alarmSettings.MaxLevelDuration[port, ch];
 
                             //device recieved 12.1
-                            if (downloadResult.CheckFirmwareVersion("10.1d.07d"))
+                            if (downloadResult.CheckFirmwareVersion("10.1d.07d") && _currentReadings.Min[port, ch].Length > 0 && _currentReadings.Max[port, ch].Length > 0)
                             {
                                 // Min and max measurements are only present in the newer
                                 // current-info reply, which is chosen by the same firmware test as
@@ -918,7 +920,7 @@ namespace TViewService
                         TimeSpan range = sensor.LastDownload - startTime;
                         // StorePeriod is in seconds, and the offset is worked out in whole
                         // minutes.
-                        int storePeriod = sensor.StorePeriod / 60;
+                        int storePeriod = Math.Max(1, sensor.StorePeriod / 60);
                         int offset = (int)range.TotalMinutes % storePeriod;
                         
 
@@ -934,7 +936,7 @@ namespace TViewService
                     {
                         //round down loaded date, find offset
                         TimeSpan range = sensor.LastDownload - startTime;
-                        int storePeriod = sensor.StorePeriod / 60;
+                        int storePeriod = Math.Max(1, sensor.StorePeriod / 60);
                         int offset = (int)range.TotalMinutes % storePeriod;
                         // Moves the start forward onto the sample grid. With a 10-minute period
                         // and an offset of 3, the start becomes startTime plus 7 minutes. A
@@ -1004,15 +1006,14 @@ namespace TViewService
                             TimeSpan timeDone = realStarts[sensor.SerialNumber].Subtract(startTime);
 
                             // Progress is the sum, over all sensors, of samples done against
-                            // samples in the range. The loop ends only when they are exactly
-                            // equal.
+                            // samples in the range. The loop ends once they are reached.
                             totalSamples += (int)totalTime.TotalSeconds / sensor.StorePeriod;
                             sampleTraget += (int)timeDone.TotalSeconds / sensor.StorePeriod;
                         }
 
 
                     }
-                    if (totalSamples - sampleTraget == 0)
+                    if (totalSamples - sampleTraget <= 0)
                     {
                         device.ActiveDownload = false;
                         redownload = false;

@@ -30,7 +30,7 @@ namespace TViewService
             TViewDBDeviceInfo foundDevice = TViewDeviceDatabase.Instance.GetActiveDevice(
                 this.SerialNumber.ToString());
 
-            foreach (TViewDBSensorInfo sensor in foundDevice.Sensors)
+            foreach (TViewDBSensorInfo sensor in foundDevice.Sensors.Where(s => s.StorePeriod > 0))
             {
 
                 TimeSpan totalTime = sensor.LastStored.Subtract(sensor.FirstStored);

@@ -21,7 +21,6 @@ namespace TViewService
         /// <returns>The TViewServerResponse object that has serialized information</returns>
         internal override TViewServerResponse Process()
         {
-            TViewServerError response = new TViewServerError();
 
             // Get IP address of the device
             TViewDBDeviceInfo findMe = TViewDeviceDatabase.Instance.GetActiveDevice(this.SerialNumber);
@@ -33,8 +32,8 @@ namespace TViewService
             // Build the HTTP request
             byte[] fullHttpRequest = TViewTV2CommHandler.Instance.BuildHTTPRequest(TV2Request);
 
-            TViewTV2CommHandler.Instance.SendRecieve(ipAdress, fullHttpRequest);
-            return response;
+            byte[] reply = TViewTV2CommHandler.Instance.SendRecieve(ipAdress, fullHttpRequest);
+            return new TViewCurrentInfo { SessionId = SessionId, Info = findMe, Readings = new TViewTV2CurrentReadings(new TViewTV2Tokenizer(reply).Stream) };
         }
     }
 }

@@ -34,11 +34,18 @@ namespace TViewService
                 return new TViewRequestDataResponse();
             }
 
-            string targetFile = filePath + "/" + startTime.ToString("MMM-yyyy") + " log.txt";
+            // the first month file of the range that exists
+            DateTime month = startTime;
+            string targetFile = filePath + "/" + month.ToString("MMM-yyyy") + " log.txt";
 
-            if (!System.IO.File.Exists(targetFile))
+            while (!System.IO.File.Exists(targetFile))
             {
-                return new TViewRequestDataResponse();
+                month = month.AddMonths(1);
+                if (new DateTime(month.Year, month.Month, 1) > endTime)
+                {
+                    return new TViewRequestDataResponse();
+                }
+                targetFile = filePath + "/" + month.ToString("MMM-yyyy") + " log.txt";
             }
 
             string[] lines = System.IO.File.ReadAllLines(targetFile);

@@ -507,6 +507,10 @@ namespace TViewService
                                 ChannelType = chan2.ChannelType,
                                 Bits = chan2.Bits,
                                 Signed = chan2.Signed,
+                                MinCode = chan2.MinCode,
+                                MaxCode = chan2.MaxCode,
+                                RangeMin = chan2.MinRange,
+                                RangeMax = chan2.MaxRange,
                                 AlarmCode = ' '
                             };
                             if (current.Readings[portIndex, channelIndex].Length > 0)
@@ -583,7 +587,7 @@ namespace TViewService
             {
 
                 LogService.Instance.LogEvent(SessionId, "Registration: IP communication timeout- {0}", target);
-                new TViewDeviceOffline();
+                return new TViewDeviceOffline { SessionId = SessionId };
             }
             catch (Exception e)
             {

@@ -177,8 +177,8 @@ namespace TViewService
                     string[] time = strs[2].Split(':');
                     if ((date.GetLength(0) == 3) && (time.GetLength(0) == 3))
                     {
-                        // The date is month/day/year and the year is used as given, with no 2000
-                        // offset as in the stored-time setters, so "01/02/15" asks for year 15.
+                        // The date is month/day/two-digit year, as in the stored-time setters, so
+                        // "01/02/15" gives 2015.
                         int year = Convert.ToInt32(date[2]);
                         int month = Convert.ToInt32(date[0]);
                         int day = Convert.ToInt32(date[1]);
@@ -191,7 +191,7 @@ namespace TViewService
                         {
                             try
                             {
-                                Calibrated = new DateTime(year, month, day, hour, minutes, seconds);
+                                Calibrated = new DateTime(year + 2000, month, day, hour, minutes, seconds);
                                 strErr = null;// time
                             }
                             catch

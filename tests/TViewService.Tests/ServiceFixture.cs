@@ -10,12 +10,15 @@ using Xunit;
 namespace TViewService.Tests
 {
     /// <summary>
-    /// The service's request handler on a free port, with its data folder in a new temporary folder.
+    /// The service's request handler on a free port, with its data folder in a new temporary folder, and a
+    /// stand-in TV2 device that stores a sample every 5 s and has an hour of samples stored.
     /// </summary>
     public class ServiceFixture
     {
         public string DataFolder { get; private set; }
         public int Port { get; private set; }
+        public int DevicePort { get; private set; }
+        public TV2Device.TV2Device Device { get; private set; }
 
         public ServiceFixture()
         {
@@ -28,6 +31,35 @@ namespace TViewService.Tests
                 new XmlSerializer(typeof(TViewServerConfigurationSysData)).Serialize(fs, new TViewServerConfigurationSysData { ClientIPPort = Port });
             TViewRequestHandler handler = new TViewRequestHandler();
             new Thread(handler.ProcessRequestLoop) { IsBackground = true }.Start();
+            DevicePort = FreePort();
+            Device = new TV2Device.TV2Device(DevicePort, 5, 60);
+            Device.Start();
+        }
+
+        /// <summary>Registers the stand-in device once, as a client does; answers the session.</summary>
+        public long RegisterDevice()
+        {
+            long session = Logon();
+            lock (this)
+            {
+                if (Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = Device.Serial }) is TViewDeviceInfo registered && registered.Info != null)
+                    return session;
+                TViewDBDeviceInfo info = ((TViewDeviceInfo)Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)DevicePort))).Info;
+                info.Location = "Lab";
+                info.Sensors[0].SensorName = "Lab Freezer";
+                Assert.IsType<TViewIPRegistered>(Send(new TViewRegisterTV2 { SessionId = session, Device = info }));
+            }
+            return session;
+        }
+
+        public static void WaitFor(Func<bool> condition, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(500);
+            }
         }
 
         public static int FreePort()

@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using TViewService;
+using Xunit;
+
+namespace TViewService.Tests
+{
+    [Collection("service")]
+    public class DeviceTests
+    {
+        private readonly ServiceFixture service;
+
+        public DeviceTests(ServiceFixture service)
+        {
+            this.service = service;
+        }
+
+        private string SensorFolder(string sensorSerial)
+        {
+            return Path.Combine(service.DataFolder, "Downloads", "TV2" + service.Device.Serial, "Sensor" + sensorSerial);
+        }
+
+        [Fact]
+        public void NewAddressAnswersTheDeviceInfo()
+        {
+            long session = service.Logon();
+            int port = ServiceFixture.FreePort();
+            TV2Device.TV2Device device = new TV2Device.TV2Device(port) { Serial = "TV2000555" };
+            device.Start();
+            TViewDBDeviceInfo info = Assert.IsType<TViewDeviceInfo>(service.Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)port))).Info;
+            device.Stop();
+            Assert.Equal("TV2000555", info.SerialNumber);
+            Assert.Equal("10.1d.07d", info.Firmware);
+            Assert.Equal(new[] { 2, 1 }, info.Sensors.Select(s => s.Channels.Count));
+            TViewDBChannelInfo temperature = info.Sensors[0].Channels[0];
+            Assert.Equal(TViewDeviceChannelType.TEMPERATURE, temperature.ChannelType);
+            Assert.Equal(TViewDeviceChannelType.PRESSURE, info.Sensors[1].Channels[0].ChannelType);
+            Assert.InRange(temperature.LastReading, 18, 24);
+            Assert.Equal(60, temperature.MaxAlarm);
+            Assert.Equal(327.67, temperature.RangeMax);
+            Assert.Equal(32767, temperature.MaxCode);
+            Assert.Equal('C', info.AC);
+        }
+
+        [Fact]
+        public void OfflineDeviceIsNotRegistered()
+        {
+            long session = service.Logon();
+            int nowhere = ServiceFixture.FreePort();
+            Assert.IsType<TViewDeviceOffline>(service.Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)nowhere)));
+            TViewDBDeviceInfo offline = new TViewDBDeviceInfo { SerialNumber = "OFFLINE1", IPAddress = "127.0.0.1", IPPort = nowhere,
+                Sensors = new System.Collections.Generic.List<TViewDBSensorInfo> { new TViewDBSensorInfo { PortNumber = 1, SensorName = "x" } } };
+            Assert.IsType<TViewDeviceOffline>(service.Send(new TViewRegisterTV2 { SessionId = session, Device = offline }));
+            Assert.Null(((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "OFFLINE1" })).Info);
+        }
+
+        [Fact]
+        public void RegisteredDeviceIsListedRenamedAndDownloaded()
+        {
+            long session = service.RegisterDevice();
+            Assert.IsType<TViewIPRegistered>(service.Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)service.DevicePort)));
+            Assert.Contains("TV2-" + service.Device.Serial + "-Lab", ((TViewRegisteredTV2s)service.Send(new TViewGetRegisteredTV2s { SessionId = session })).TV2s);
+            Assert.Contains(((TViewRegisteredTV2sFullInfo)service.Send(new TViewGetRegisteredTV2sFullInfo { SessionId = session })).deviceList,
+                d => d.SerialNumber == service.Device.Serial);
+            Assert.True(File.Exists(Path.Combine(service.DataFolder, "Devices.xml")));
+
+            // the download thread refreshes the record from the device, which now holds the new name
+            ServiceFixture.WaitFor(() => ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = service.Device.Serial }))
+                .Info.Sensors[0].SensorName == "Lab Freezer");
+
+            // the hour stored on the device reaches the month files, and TViewRequestData reads it back
+            DateTime now = DateTime.Now;
+            TViewRequestDataResponse data = null;
+            ServiceFixture.WaitFor(() => (data = (TViewRequestDataResponse)service.Send(new TViewRequestData { SessionId = session,
+                deviceSerial = service.Device.Serial, sensorSerial = "00A1234", startTime = now.AddMinutes(-50), endTime = now.AddMinutes(-10) }))
+                .samples?.Any(s => s.TViewTimeStamp > now.AddMinutes(-10)) == true);
+            Assert.InRange(data.samples.Count, 2 * 40 * 12 - 4, 2 * 40 * 12 + 4);
+            Assert.All(data.samples.Where(s => s.Channel == 0), s => Assert.InRange(s.Sample, 18.9, 23.1));
+            Assert.All(data.samples.Where(s => s.Channel == 1), s => Assert.InRange(s.Sample, 39.9, 50.1));
+            Assert.True(File.Exists(Path.Combine(SensorFolder("00B5678"), now.ToString("MMM-yyyy") + " log.txt")));
+
+            TViewCurrentInfo current = Assert.IsType<TViewCurrentInfo>(service.Send(new TViewGetCurrentReadings { SessionId = session, SerialNumber = service.Device.Serial }));
+            Assert.EndsWith("C", current.Readings.Readings[0, 0]);
+            Assert.EndsWith("\"", current.Readings.Readings[1, 0]);
+            Assert.Equal("", current.Readings.Readings[2, 0]);
+            Assert.IsType<TViewCurrentInfo>(service.Send(new TViewGetMainStatusDisplay { SessionId = session, SerialNumber = service.Device.Serial }));
+        }
+
+        [Fact]
+        public void FastDownloadStatusOfKnownAndUnknownSerial()
+        {
+            long session = service.RegisterDevice();
+            TViewServerResponse status = service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = service.Device.Serial });
+            Assert.True(status is TViewIPRegistered || status is TViewFastDownloadStatus);
+            Assert.IsType<TViewServerError>(service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = "UNKNOWN" }));
+        }
+
+        private TViewDBDeviceInfo RegisterSecondDevice(long session, string serial)
+        {
+            int port = ServiceFixture.FreePort();
+            new TV2Device.TV2Device(port, 5, 40) { Serial = serial }.Start();
+            TViewDBDeviceInfo info = ((TViewDeviceInfo)service.Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)port))).Info;
+            Assert.IsType<TViewIPRegistered>(service.Send(new TViewRegisterTV2 { SessionId = session, Device = info }));
+            return info;
+        }
+
+        [Fact]
+        public void RefreshDownloadsTheRangeAgain()
+        {
+            long session = service.Logon();
+            TViewDBDeviceInfo device = RegisterSecondDevice(session, "TV2000888");
+            string file = Path.Combine(service.DataFolder, "Downloads", "TV2TV2000888", "Sensor00B5678", DateTime.Now.ToString("MMM-yyyy") + " log.txt");
+            ServiceFixture.WaitFor(() => File.Exists(file));
+            DateTime start = DateTime.Now.AddMinutes(-30);
+            Assert.IsType<TViewFastDownload>(service.Send(new TViewRefreshData { SessionId = session, device = device, startTime = start, endTime = start.AddMinutes(10) }));
+            // the month file is written again from the start of the range
+            ServiceFixture.WaitFor(() => File.Exists(file) && File.ReadAllLines(file).Select(TViewSample.FromString).First().TViewTimeStamp > start.AddSeconds(-5));
+            ServiceFixture.WaitFor(() => File.ReadAllLines(file).Select(TViewSample.FromString).Any(s => s.TViewTimeStamp >= start.AddMinutes(9)));
+        }
+
+        [Fact]
+        public void DeletedDeviceAndItsDataGo()
+        {
+            long session = service.Logon();
+            RegisterSecondDevice(session, "TV2000777");
+            string folder = Path.Combine(service.DataFolder, "Downloads", "TV2TV2000777");
+            ServiceFixture.WaitFor(() => Directory.Exists(folder));
+
+            TViewDeviceRemoved removed = Assert.IsType<TViewDeviceRemoved>(service.Send(new TViewDeleteTV2 { SessionId = session, deviceSerial = "TV2000777", removeData = true }));
+            Assert.True(removed.success);
+            Assert.False(Directory.Exists(folder));
+            Assert.DoesNotContain(((TViewRegisteredTV2s)service.Send(new TViewGetRegisteredTV2s { SessionId = session })).TV2s, s => s.Contains("TV2000777"));
+        }
+    }
+}
