@@ -1319,7 +1319,7 @@ namespace TViewService
                                     // earlier in this block, or 0 if none was decoded yet. Limits
                                     // and durations come from the channel currently being decoded.
                                     downloadAlarms.Add((TViewDataElement)newAlarm1);
-                                    sensor.PushAlert(downloadAlarms[downloadAlarms.Count - 1].ToString());
+                                    sensor.PushAlert("Channel 0: " + downloadAlarms[downloadAlarms.Count - 1].ToString());
                                 }
                                 //-32765 and -32764
                                 if (sampVal == -32765)
@@ -1347,7 +1347,7 @@ namespace TViewService
                                         relayDuration = sensor.RelayDuration
                                     };
                                     downloadAlarms.Add((TViewDataElement)newAlarm1);
-                                    sensor.PushAlert(downloadAlarms[downloadAlarms.Count - 1].ToString());
+                                    sensor.PushAlert("Channel 1: " + downloadAlarms[downloadAlarms.Count - 1].ToString());
                                 }
                                 if (sampVal == -32764)
                                 {
@@ -1434,7 +1434,7 @@ namespace TViewService
                                         deviceSerial = device.SerialNumber,
                                     };
                                     downloadAlarms.Add((TViewDataElement)newAlarm1);
-                                    sensor.PushAlert(downloadAlarms[downloadAlarms.Count - 1].ToString());
+                                    sensor.PushAlert("Review: " + downloadAlarms[downloadAlarms.Count - 1].ToString());
                                 }
                                 if (sampVal == -32760)
                                 {

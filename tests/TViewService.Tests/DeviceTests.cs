@@ -97,20 +97,12 @@ namespace TViewService.Tests
             Assert.IsType<TViewServerError>(service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = "UNKNOWN" }));
         }
 
-        private TViewDBDeviceInfo RegisterSecondDevice(long session, string serial)
-        {
-            int port = ServiceFixture.FreePort();
-            new TV2Device.TV2Device(port, 5, 40) { Serial = serial }.Start();
-            TViewDBDeviceInfo info = ((TViewDeviceInfo)service.Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)port))).Info;
-            Assert.IsType<TViewIPRegistered>(service.Send(new TViewRegisterTV2 { SessionId = session, Device = info }));
-            return info;
-        }
-
         [Fact]
         public void RefreshDownloadsTheRangeAgain()
         {
             long session = service.Logon();
-            TViewDBDeviceInfo device = RegisterSecondDevice(session, "TV2000888");
+            service.RegisterNewDevice(session, "TV2000888");
+            TViewDBDeviceInfo device = ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000888" })).Info;
             string file = Path.Combine(service.DataFolder, "Downloads", "TV2TV2000888", "Sensor00B5678", DateTime.Now.ToString("MMM-yyyy") + " log.txt");
             ServiceFixture.WaitFor(() => File.Exists(file));
             DateTime start = DateTime.Now.AddMinutes(-30);
@@ -124,7 +116,7 @@ namespace TViewService.Tests
         public void DeletedDeviceAndItsDataGo()
         {
             long session = service.Logon();
-            RegisterSecondDevice(session, "TV2000777");
+            service.RegisterNewDevice(session, "TV2000777");
             string folder = Path.Combine(service.DataFolder, "Downloads", "TV2TV2000777");
             ServiceFixture.WaitFor(() => Directory.Exists(folder));
 

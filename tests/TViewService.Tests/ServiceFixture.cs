@@ -52,6 +52,16 @@ namespace TViewService.Tests
             return session;
         }
 
+        /// <summary>Starts another stand-in device with the serial and registers it; answers its port.</summary>
+        public int RegisterNewDevice(long session, string serial)
+        {
+            int port = FreePort();
+            new TV2Device.TV2Device(port, 5, 40) { Serial = serial }.Start();
+            TViewDBDeviceInfo info = ((TViewDeviceInfo)Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)port))).Info;
+            Assert.IsType<TViewIPRegistered>(Send(new TViewRegisterTV2 { SessionId = session, Device = info }));
+            return port;
+        }
+
         public static void WaitFor(Func<bool> condition, int seconds = 60)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
