@@ -280,7 +280,7 @@ namespace TViewClient
 
                 TViewCurrentReading newMonitorForm = new TViewCurrentReading(tv2Name);
                 // The form is added to the list before it is shown, so Close All can reach it.
-                activeMonitors.Add(newMonitorForm);
+                AddChartWindow(newMonitorForm);
                 newMonitorForm.Show();
             }
 
@@ -302,9 +302,34 @@ namespace TViewClient
 
         }
 
+        /// <summary>
+        /// Lists a chart window under Close Chart and Close Reading until it closes.
+        /// </summary>
+        private void AddChartWindow(Form chart)
+        {
+            activeMonitors.Add(chart);
+            ToolStripMenuItem[] items = { new ToolStripMenuItem(chart.Text, null, CloseChartMenuItem_Click) { Tag = chart },
+                new ToolStripMenuItem(chart.Text, null, CloseChartMenuItem_Click) { Tag = chart } };
+            closeMenuItem.DropDownItems.Add(items[0]);
+            closeReadingToolStripMenuItem.DropDownItems.Add(items[1]);
+            chart.FormClosed += (sender, e) =>
+            {
+                activeMonitors.Remove(chart);
+                closeMenuItem.DropDownItems.Remove(items[0]);
+                closeReadingToolStripMenuItem.DropDownItems.Remove(items[1]);
+            };
+        }
+
+        /// <summary>
+        /// Close the chart window that was picked from the Close Chart list.
+        /// </summary>
         private void CloseChartMenuItem_Click(object sender, EventArgs e)
         {
-
+            Form chart = ((ToolStripItem)sender).Tag as Form;
+            if (chart != null)
+            {
+                chart.Close();
+            }
         }
 
         /// <summary>
@@ -319,10 +344,9 @@ namespace TViewClient
             {
                 try
                 {
-                    // BeginInvoke runs GetMonitorThread on the monitor's thread. EndInvoke then
-                    // blocks this handler until the thread is returned.
-                    IAsyncResult iar = i.BeginInvoke(new GetThreadDelegate(GetMonitorThread), new object[] { i });
-                    Thread th = (Thread)i.EndInvoke(iar);
+                    // Invoke runs GetMonitorThread on the monitor's thread and returns its polling
+                    // thread; on the monitor's own thread it runs at once.
+                    Thread th = (Thread)i.Invoke(new GetThreadDelegate(GetMonitorThread), new object[] { i });
                     // The close is queued on the monitor's thread without waiting for it, so the
                     // Abort below can run before the form has finished closing.
                     i.BeginInvoke(new CloseDelegate(CloseMonitor), new object[] { i });

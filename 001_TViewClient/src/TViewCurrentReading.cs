@@ -112,7 +112,7 @@ namespace TViewClient
                 {
                     sensorReadingLabels[sensorIndex, i].Text = "waiting...";
 
-                    if (channelInfo.ChannelType == TViewDeviceChannelType.Pressure)
+                    if (channelInfo.ChannelType == TViewDeviceChannelType.PRESSURE)
                     {
                         sensorLine[sensorIndex, i].ChartArea = sensorChart.ChartAreas[1].Name;
 
@@ -126,7 +126,7 @@ namespace TViewClient
                         sensorCopy[sensorIndex, i].BorderColor = Color.Transparent;
                         sensorCopy[sensorIndex, i].ChartArea = sensorChart.ChartAreas[2].Name;
                     }
-                    if (channelInfo.ChannelType == TViewDeviceChannelType.Humidity)
+                    if (channelInfo.ChannelType == TViewDeviceChannelType.HUMIDITY)
                     {
                         sensorLine[sensorIndex, i].ChartArea = sensorChart.ChartAreas[3].Name;
 
@@ -151,7 +151,7 @@ namespace TViewClient
 
         public Thread GetThread()
         {
-            return Thread.CurrentThread;
+            return formUpdateThread;
         }
 
         private void TViewCurrentReading_Load(object sender, EventArgs e)
@@ -201,7 +201,7 @@ namespace TViewClient
 
         private void UpdateLabelSafe(Label label, string value)
         {
-            if (label.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 SafeLabelUpdate sdel = new SafeLabelUpdate(UpdateLabelSafe);
                 this.Invoke(sdel, new object[] { label, value });
@@ -273,7 +273,7 @@ namespace TViewClient
 
                     if (retString == "")
                     {
-                        retString = "waiting...";
+                        UpdateLabelSafe(sensorReadingLabels[sen, chan], "waiting...");
                     }
                     else if(retString == "-127.84C")
                     {
@@ -287,7 +287,7 @@ namespace TViewClient
                         // The raw device text is shown first. The converted value and unit
                         // overwrite it further down once parsing succeeds.
                         UpdateLabelSafe(sensorReadingLabels[sen, chan], retString);
-                        if (channelInfo.ChannelType == TViewDeviceChannelType.Pressure)
+                        if (channelInfo.ChannelType == TViewDeviceChannelType.PRESSURE)
                         {
                             // The suffix tells the unit the device reported. A reading ending in
                             // "hP" parses the text before it; one ending in a double quote is
@@ -339,7 +339,7 @@ namespace TViewClient
                             UpdateLabelSafe(sensorReadingLabels[sen, chan], value.ToString() + unit);
                             UpdateChartSafe(sensorCopy[sen, chan], xValue, value);
                         }
-                        else if (channelInfo.ChannelType == TViewDeviceChannelType.Temperature)
+                        else if (channelInfo.ChannelType == TViewDeviceChannelType.TEMPERATURE)
                         {
                             // The caret is stripped before the last character is taken as the
                             // unit. For example, "23.5^C" becomes value 23.5 with unit "C".
@@ -380,7 +380,7 @@ namespace TViewClient
                             }
                             unit = "°" + unit;
                         }
-                        else if(channelInfo.ChannelType == TViewDeviceChannelType.Humidity && retString.Substring(retString.Length - 1) == "%")
+                        else if(channelInfo.ChannelType == TViewDeviceChannelType.HUMIDITY && retString.Substring(retString.Length - 1) == "%")
                         {
                             value = Convert.ToDouble(retString.Substring(0, retString.Length - 1));
                             // Only readings with a "%" suffix reach this branch, so only they feed
@@ -481,7 +481,7 @@ namespace TViewClient
                     pressW = dialog.waterGauge.Checked; pressH = dialog.hectopascals.Checked;
 
                     string axisTitle = pressW ? "Pressure(wg)" : "Pressure(hPa)";
-                    UpdateAxesSafe(3, axisTitle);
+                    UpdateAxesSafe(2, axisTitle);
 
                     string currentChart1 = sensorChart.ChartAreas[1].Name;
                     string currentChart2 = sensorChart.ChartAreas[2].Name;
@@ -503,14 +503,15 @@ namespace TViewClient
                         }
                     }
                 }
-            }
 
             { double minTemp; if (dialog.tempMinBox.Text != "" && double.TryParse(dialog.tempMinBox.Text, out minTemp)) sensorChart.ChartAreas[0].AxisY.Minimum = minTemp;}
             { double maxTemp; if (dialog.tempMaxBox.Text != "" && double.TryParse(dialog.tempMaxBox.Text, out maxTemp)) sensorChart.ChartAreas[0].AxisY.Maximum = maxTemp; }
-            { double minPress; if (dialog.pressMinBox.Text != "" && double.TryParse(dialog.pressMinBox.Text, out minPress)) sensorChart.ChartAreas[3].AxisY.Minimum = minPress; }
-            { double maxPress; if (dialog.pressMaxBox.Text != "" && double.TryParse(dialog.pressMaxBox.Text, out maxPress)) sensorChart.ChartAreas[3].AxisY.Maximum = maxPress; }
-            { double minHum; if (dialog.humMinBox.Text != "" && double.TryParse(dialog.humMinBox.Text, out minHum)) sensorChart.ChartAreas[5].AxisY.Minimum = minHum; }
-            { double maxHum; if (dialog.humMaxBox.Text != "" && double.TryParse(dialog.humMaxBox.Text, out maxHum)) sensorChart.ChartAreas[5].AxisY.Maximum = maxHum; }
+            // the pressure and humidity lines and their axis areas take the same range
+            { double minPress; if (dialog.pressMinBox.Text != "" && double.TryParse(dialog.pressMinBox.Text, out minPress)) sensorChart.ChartAreas[1].AxisY.Minimum = sensorChart.ChartAreas[2].AxisY.Minimum = minPress; }
+            { double maxPress; if (dialog.pressMaxBox.Text != "" && double.TryParse(dialog.pressMaxBox.Text, out maxPress)) sensorChart.ChartAreas[1].AxisY.Maximum = sensorChart.ChartAreas[2].AxisY.Maximum = maxPress; }
+            { double minHum; if (dialog.humMinBox.Text != "" && double.TryParse(dialog.humMinBox.Text, out minHum)) sensorChart.ChartAreas[3].AxisY.Minimum = sensorChart.ChartAreas[4].AxisY.Minimum = minHum; }
+            { double maxHum; if (dialog.humMaxBox.Text != "" && double.TryParse(dialog.humMaxBox.Text, out maxHum)) sensorChart.ChartAreas[3].AxisY.Maximum = sensorChart.ChartAreas[4].AxisY.Maximum = maxHum; }
+            }
         }
     }
 }

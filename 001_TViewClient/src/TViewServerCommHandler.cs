@@ -35,7 +35,7 @@ namespace TViewClient
                 TcpClient tcpClient = new TcpClient();
                 try
                 {
-                    tcpClient.Connect(TViewConfigurationSys.Instance.ServerIPAddress, TViewConfigurationSys.Instance.ServerIPPort);
+                    tcpClient.Connect(TViewConfigurationSys.Instance.parameters.ServerIPAddress, TViewConfigurationSys.Instance.parameters.ServerIPPort);
                     var netwrkStream = tcpClient.GetStream();
 
                     byte[] sockdata = TViewClientRequest.Serialize(request);
@@ -45,13 +45,11 @@ namespace TViewClient
                     byte[] data = new byte[10048576];
                     do
                     {
-                        // Asks for at least one byte so that Read blocks until the reply starts.
-                        // The loop ends once nothing is buffered.
-                        int bytesAvailable = tcpClient.Available < 1 ? 1 : tcpClient.Available;
-                        bytesRead = netwrkStream.Read(data, totalBytesRead, bytesAvailable);
+                        // Reads until the service closes the connection after its reply.
+                        bytesRead = netwrkStream.Read(data, totalBytesRead, data.Length - totalBytesRead);
                         totalBytesRead += bytesRead;
                     }
-                    while (netwrkStream.DataAvailable );
+                    while (bytesRead > 0);
 
                     response = TViewServerResponse.Deserialize(data);
                 }
