@@ -107,9 +107,10 @@ namespace TViewService.Tests
             ServiceFixture.WaitFor(() => File.Exists(file));
             DateTime start = DateTime.Now.AddMinutes(-30);
             Assert.IsType<TViewFastDownload>(service.Send(new TViewRefreshData { SessionId = session, device = device, startTime = start, endTime = start.AddMinutes(10) }));
-            // the month file is written again from the start of the range
-            ServiceFixture.WaitFor(() => File.Exists(file) && File.ReadAllLines(file).Select(TViewSample.FromString).First().TViewTimeStamp > start.AddSeconds(-5));
-            ServiceFixture.WaitFor(() => File.ReadAllLines(file).Select(TViewSample.FromString).Any(s => s.TViewTimeStamp >= start.AddMinutes(9)));
+            // the month file is written again from the start of the range (it may be missing a moment)
+            Func<TViewSample[]> samples = () => { try { return File.ReadAllLines(file).Select(TViewSample.FromString).ToArray(); } catch (IOException) { return new TViewSample[0]; } };
+            ServiceFixture.WaitFor(() => samples().FirstOrDefault()?.TViewTimeStamp > start.AddSeconds(-5));
+            ServiceFixture.WaitFor(() => samples().Any(s => s.TViewTimeStamp >= start.AddMinutes(9)));
         }
 
         [Fact]
