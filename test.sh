@@ -6,10 +6,16 @@ dotnet build TView.sln -nologo -v q
 export MONO_IOMAP=all
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
-# the WinForms client's tests need a display: without one they run under Xvfb
-xvfb=""
-[ -n "$DISPLAY" ] || xvfb="xvfb-run -a"
-$xvfb mono "$runner" tests/TViewService.Tests/bin/Debug/net48/TViewService.Tests.dll -parallel none | tee /tmp/tview-test-output.txt
+# the WinForms client's tests need a display: without one they get an Xvfb of their own
+if [ -z "$DISPLAY" ]; then
+    display=99
+    while [ -e /tmp/.X11-unix/X$display ] || [ -e /tmp/.X$display-lock ]; do display=$((display + 1)); done
+    Xvfb :$display -screen 0 1280x1024x24 >/dev/null 2>&1 &
+    trap "kill $! 2>/dev/null" EXIT
+    while [ ! -e /tmp/.X11-unix/X$display ]; do sleep 0.2; done
+    export DISPLAY=:$display
+fi
+mono "$runner" tests/TViewService.Tests/bin/Debug/net48/TViewService.Tests.dll -parallel none | tee /tmp/tview-test-output.txt
 status=${PIPESTATUS[0]}
 set -e
 summary=$(grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' /tmp/tview-test-output.txt | tail -1 | tr -dc '0-9 ' )

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Threading;
 using System.Drawing.Printing;
+using TViewService;
 
 namespace TViewClient
 {
@@ -298,8 +299,41 @@ namespace TViewClient
             TViewTV2ListForm tv2SelectionForm = new TViewTV2ListForm();
 
             DialogResult selectionResult = tv2SelectionForm.ShowDialog();
-            unit = GlobalString.Split('-').ToList<string>();
+            if (selectionResult != DialogResult.OK)
+            {
+                return;
+            }
+            unit = tv2SelectionForm.SelectedTV2.Split('-').ToList<string>();
+            TViewDateRangeForm range = new TViewDateRangeForm();
+            TViewSampleExport history;
+            if (range.ShowDialog() == DialogResult.OK && (history = RequestSamples(unit[1], range)) != null)
+            {
+                TViewHistoricalReading chart = new TViewHistoricalReading(history, range.StartTime, range.EndTime);
+                AddChartWindow(chart);
+                chart.Show();
+            }
+        }
 
+        /// <summary>
+        /// The serial number of the TV2 that the user picks, or null.
+        /// </summary>
+        private string PickTV2()
+        {
+            TViewTV2ListForm tv2SelectionForm = new TViewTV2ListForm();
+            return tv2SelectionForm.ShowDialog() == DialogResult.OK ? tv2SelectionForm.SelectedTV2.Split('-')[1] : null;
+        }
+
+        /// <summary>
+        /// The samples of the TV2 in the range; null, after telling the user, when the service cannot be reached.
+        /// </summary>
+        private TViewSampleExport RequestSamples(string serial, TViewDateRangeForm range)
+        {
+            TViewSampleExport samples = TViewSampleExport.Request(serial, range.StartTime, range.EndTime);
+            if (samples == null)
+            {
+                MessageBox.Show("CE001: TView Server is unreachable.", "Communication Error");
+            }
+            return samples;
         }
 
         /// <summary>
@@ -372,27 +406,75 @@ namespace TViewClient
 
         private void EditTV2MenuItem_Click(object sender, EventArgs e)
         {
-
+            string serial = PickTV2();
+            if (serial == null)
+            {
+                return;
+            }
+            TViewDeviceInfo device = TViewServerCommHandler.Instance.SendRecieve(
+                new TViewGetActiveDevice { SessionId = TViewSessionParameters.Instance.SessionId, SerialNumber = serial }) as TViewDeviceInfo;
+            if (device == null || device.Info == null)
+            {
+                MessageBox.Show("CE001: TView Server is unreachable.", "Communication Error");
+                return;
+            }
+            new TViewRegistrationForm(device).ShowDialog();
         }
 
         private void RemoveTV2MenuItem_Click(object sender, EventArgs e)
         {
-
+            string serial = PickTV2();
+            DialogResult answer = serial == null ? DialogResult.Cancel : MessageBox.Show(
+                string.Format("Remove TV2 {0}?\nYes: remove its downloaded data too. No: keep the data.", serial), "Remove TV2", MessageBoxButtons.YesNoCancel);
+            if (answer == DialogResult.Cancel)
+            {
+                return;
+            }
+            TViewDeviceRemoved removed = TViewServerCommHandler.Instance.SendRecieve(new TViewDeleteTV2
+            {
+                SessionId = TViewSessionParameters.Instance.SessionId,
+                deviceSerial = serial,
+                removeData = answer == DialogResult.Yes
+            }) as TViewDeviceRemoved;
+            MessageBox.Show(removed != null && removed.success ? "TV2 " + serial + " removed." : "TV2 " + serial + " was not removed.", "Remove TV2");
         }
 
         private void AlertsMenuItem_Click(object sender, EventArgs e)
         {
-
+            string serial = PickTV2();
+            if (serial != null)
+            {
+                new TViewAlertsForm(serial).ShowDialog();
+            }
         }
 
         private void ExportXLSMenuItem_Click(object sender, EventArgs e)
         {
-
+            ExportSamples("Excel workbook (*.xlsx)|*.xlsx", (samples, path) => samples.SaveXLS(path));
         }
 
         private void ExportFileMenuItem_Click(object sender, EventArgs e)
         {
+            ExportSamples("Comma-separated text (*.csv)|*.csv", (samples, path) => samples.SaveFile(path));
+        }
 
+        /// <summary>
+        /// Saves the samples of a picked TV2 for a range of time in the file the user names.
+        /// </summary>
+        private void ExportSamples(string fileFilter, Action<TViewSampleExport, string> save)
+        {
+            string serial = PickTV2();
+            TViewDateRangeForm range = new TViewDateRangeForm();
+            if (serial == null || range.ShowDialog() != DialogResult.OK)
+            {
+                return;
+            }
+            SaveFileDialog file = new SaveFileDialog { Filter = fileFilter, FileName = "TV2" + serial };
+            TViewSampleExport samples;
+            if (file.ShowDialog() == DialogResult.OK && (samples = RequestSamples(serial, range)) != null)
+            {
+                save(samples, file.FileName);
+            }
         }
 
         /// <summary>
@@ -473,7 +555,17 @@ namespace TViewClient
 
         private void ActivityLogMenuItem_Click(object sender, EventArgs e)
         {
-
+            TViewActivityLog log = TViewServerCommHandler.Instance.SendRecieve(
+                new TViewGetActivityLog { SessionId = TViewSessionParameters.Instance.SessionId }) as TViewActivityLog;
+            if (log == null)
+            {
+                MessageBox.Show("CE001: TView Server is unreachable.", "Communication Error");
+                return;
+            }
+            Form window = new Form { Text = "Activity Log", ClientSize = new Size(800, 500) };
+            window.Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false,
+                Dock = DockStyle.Fill, Text = string.Join(Environment.NewLine, log.lines) });
+            window.Show();
         }
 
         private void AboutMenuItem_Click(object sender, EventArgs e)

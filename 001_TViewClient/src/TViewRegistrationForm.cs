@@ -38,6 +38,15 @@ namespace TViewClient
         }
 
         /// <summary>
+        /// Opens at the details of a registered device, to change and register again.
+        /// </summary>
+        public TViewRegistrationForm(TViewDeviceInfo device) : this()
+        {
+            deviceInfo = device;
+            LoadDeviceInformation();
+        }
+
+        /// <summary>
         /// Returns the form to the connect stage. The port defaults to 80, and the details and
         /// sensor rows are hidden.
         /// </summary>

@@ -231,6 +231,12 @@ namespace TViewService
         public bool success;
     }
 
+    [Serializable]
+    public class TViewActivityLog : TViewServerResponse
+    {
+        public List<string> lines;
+    }
+
 
 
 }

@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using ClosedXML.Excel;
 using TViewClient;
 using TViewService;
 using Xunit;
@@ -93,6 +98,67 @@ namespace TViewService.Tests
                 monitor.Close();
                 PumpUntil(() => !polling.IsAlive);
             }
+        }
+    
+        [Fact]
+        public void SamplesOfARangeAreChartedAndExportedAsFileAndWorkbook()
+        {
+            TViewSessionParameters.Instance.SessionId = service.RegisterDevice();
+            DateTime end = DateTime.Now.AddMinutes(-10);
+            TViewSampleExport export = null;
+            ServiceFixture.WaitFor(() => (export = TViewSampleExport.Request(service.Device.Serial, end.AddMinutes(-20), end)).Samples.Values.All(s => s.Count > 200));
+            Assert.All(export.Samples.Values.SelectMany(s => s), s => Assert.InRange(s.TViewTimeStamp, end.AddMinutes(-20), end));
+
+            using (TViewHistoricalReading chart = new TViewHistoricalReading(export, end.AddMinutes(-20), end))
+            {
+                Chart drawn = chart.Controls.OfType<Chart>().Single();
+                Assert.Equal(3, drawn.ChartAreas.Count);
+                Assert.Equal(3, drawn.Series.Count);
+                Assert.All(drawn.Series, series => Assert.True(series.Points.Count > 200));
+            }
+
+            string file = Path.GetTempFileName();
+            export.SaveFile(file);
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal(export.Samples.Values.Sum(s => s.Count) + 1, lines.Length);
+            Assert.Contains(lines, line => line.StartsWith("00B5678,00B5678 PRESSURE,"));
+
+            export.SaveXLS(file + ".xlsx");
+            using (XLWorkbook workbook = new XLWorkbook(file + ".xlsx"))
+            {
+                IXLWorksheet sheet = workbook.Worksheet("Sensor 00A1234");
+                Assert.Equal("Value", sheet.Cell(1, 3).GetString());
+                Assert.InRange(sheet.Cell(2, 3).GetDouble(), 18.9, 50.1);
+                Assert.Equal(export.Samples.First(s => s.Key.SerialNumber == "00A1234").Value.Count + 1, sheet.LastRowUsed().RowNumber());
+            }
+        }
+
+        [Fact]
+        public void AlertsListEveryAlarmAndAcknowledgeTheCheckedOnes()
+        {
+            TViewSessionParameters.Instance.SessionId = service.Logon();
+            TViewDBChannelAlarmInstance channel = new TViewDBChannelAlarmInstance { deviceSerial = "ALERTS", sensorSerial = "S1", channelNumber = 1, alarmType = AlarmType.AlarmStart1 };
+            TViewDBDeviceAlarmInstance device = new TViewDBDeviceAlarmInstance { deviceSerial = "ALERTS", alarmType = AlarmType.ACOff };
+            TViewAlarmDatabase.Instance.AddAlarms(new List<TViewDataElement> { channel, device });
+            using (TViewAlertsForm alerts = new TViewAlertsForm("ALERTS"))
+            {
+                alerts.Show();
+                ListView list = alerts.Controls.OfType<ListView>().Single();
+                Assert.Equal(2, list.Items.Count);
+                list.Items.Cast<ListViewItem>().Single(item => ((TViewDBAlarm)item.Tag).uniqueID == channel.uniqueID).Checked = true;
+                ((Button)alerts.AcceptButton).PerformClick();
+                Assert.NotEqual("", list.Items.Cast<ListViewItem>().Single(item => ((TViewDBAlarm)item.Tag).uniqueID == channel.uniqueID).SubItems[2].Text);
+                Assert.Equal("", list.Items.Cast<ListViewItem>().Single(item => ((TViewDBAlarm)item.Tag).uniqueID == device.uniqueID).SubItems[2].Text);
+            }
+        }
+
+        [Fact]
+        public void ActivityLogHoldsTheUsersActionsOnly()
+        {
+            long session = service.Logon();
+            TViewActivityLog log = Assert.IsType<TViewActivityLog>(TViewServerCommHandler.Instance.SendRecieve(new TViewGetActivityLog { SessionId = session }));
+            Assert.Contains(log.lines, line => line.Contains("[" + session + "] assigned session id"));
+            Assert.DoesNotContain(log.lines, line => line.Contains(" [0] "));
         }
     }
 }
