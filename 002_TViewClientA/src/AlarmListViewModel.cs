@@ -6,7 +6,6 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using DataGridExtensions;
 using System.Runtime.CompilerServices;
-using TViewClient;
 using TViewService;
 
 namespace TViewClient_A

@@ -9,7 +9,6 @@ using TomsToolbox.Wpf.Composition.AttributedModel;
 using TomsToolbox.Wpf;
 using DataGridExtensions;
 using TViewService;
-using TViewClient;
 
 namespace TViewClient_A
 {

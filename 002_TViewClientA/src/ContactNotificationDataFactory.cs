@@ -3,9 +3,9 @@ using System.Collections.Generic;
 namespace TViewClient_A
 {
     using ActiproSoftware.Windows.Controls.Grids.PropertyData;
-    using ActiproSoftware.Windows.Data;
     using ActiproSoftware.Windows.Controls.Grids;
     using System.ComponentModel;
+    using TViewService;
     using TomsToolbox.Wpf.Composition.AttributedModel;
 
     /// <summary>

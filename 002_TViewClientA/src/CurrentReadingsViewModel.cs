@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Threading;
 
 using TViewService;
-using TViewClient;
 
 namespace TViewClient_A
 {

@@ -4,12 +4,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using TViewClient;
 using TViewService;
 using ClosedXML.Excel;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
-using ActiproSoftware.Windows.Shapes;
 
 namespace TViewClient_A
 {
@@ -40,6 +38,7 @@ namespace TViewClient_A
 		private DateChangeType dateChange = DateChangeType.LastMonth;
 
 		public MainWindow mainWind;
+		public string deviceName { get; set; }
 
 		//UI variables
 		private SensorDownloadViewModel port1 = new SensorDownloadViewModel();
@@ -153,7 +152,15 @@ namespace TViewClient_A
 
 			switch (type)
 			{
-				case DateChangeType.Lastweek:
+				case DateChangeType.LastDay:
+					startTime = startTime.AddDays(-1);
+					break;
+
+				case DateChangeType.LastWeek:
+					startTime = startTime.AddDays(-7);
+					break;
+
+				case DateChangeType.LastCalendarWeek:
 					// Days since the most recent Sunday: 0 on Sunday, 3 on Wednesday, 6 on
 					// Saturday.
 					int dayOfWeek = ((int)DateTime.Now.DayOfWeek - (int)DayOfWeek.Sunday + 7) % 7;
@@ -359,7 +366,7 @@ namespace TViewClient_A
                     worksheet.Cell(4, 1).Value = "Time";
                     worksheet.Cell(4, insertColumn + 2).Value = item.typeList[0].ToString();
                     worksheet.Cell(5, insertColumn + 2).Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Center);
-                    if (item.typeList[0] == TViewDeviceChannelType.Temperature)
+                    if (item.typeList[0] == TViewDeviceChannelType.TEMPERATURE)
                     {
                         if (convertToF)
 						{
@@ -582,6 +589,7 @@ namespace TViewClient_A
 
 				//retrieve samples
 				SensorExportItem item1 = new SensorExportItem() { 
+					deviceName = deviceName,
 					samples = RetrieveSamples(port1), 
 					SensorName = port1.SensorName, 
 					SensorSerial = port1.SerialNum, 
@@ -601,6 +609,7 @@ namespace TViewClient_A
 				//retrieve samples
 				SensorExportItem item1 = new SensorExportItem()
 				{
+					deviceName = deviceName,
 					samples = RetrieveSamples(port2),
 					SensorName = port2.SensorName,
 					SensorSerial = port2.SerialNum,
@@ -620,6 +629,7 @@ namespace TViewClient_A
 				//retrieve samples
 				SensorExportItem item1 = new SensorExportItem()
 				{
+					deviceName = deviceName,
 					samples = RetrieveSamples(port3),
 					SensorName = port3.SensorName,
 					SensorSerial = port3.SerialNum,
@@ -639,6 +649,7 @@ namespace TViewClient_A
 				//retrieve samples
 				SensorExportItem item1 = new SensorExportItem()
 				{
+					deviceName = deviceName,
 					samples = RetrieveSamples(port4),
 					SensorName = port4.SensorName,
 					SensorSerial = port4.SerialNum,
@@ -824,6 +835,7 @@ namespace TViewClient_A
 		public List<TViewDeviceChannelType> typeList;
 		public string SensorName;
         public string SensorSerial;
+		public string deviceName;
 		public int portNum;
         public DateTime startTime;
         public DateTime endTime;

@@ -36,7 +36,7 @@ namespace TViewClient_A
 
         private void Last7DaysButton_Click(object sender, RoutedEventArgs e)
         {
-            ((DataExportViewModel)this.DataContext).ChangeTime(DateChangeType.Lastweek);
+            ((DataExportViewModel)this.DataContext).ChangeTime(DateChangeType.LastCalendarWeek);
         }
 
         private void Last30DaysButton_Click(object sender, RoutedEventArgs e)

@@ -19,13 +19,13 @@ namespace TViewClient_A
         /// Constructor - creates date string from SecondaryValue
         /// /param /charts and primary and secondary values defined in calling graphtemplate class
         /// </summary>
-        public DateTimeChartPoint(IChartView chart, LiveChartsCore.ISeries series ) : base(chart, series)
+        public DateTimeChartPoint(IChartView chart, LiveChartsCore.ISeries series, IChartEntity entity) : base(chart, series, entity)
         {
             // SecondaryValue is read as DateTime ticks, and the cast drops any fraction. A
             // negative value, or one past DateTime.MaxValue ticks, throws
             // ArgumentOutOfRangeException. The text is set only here, to minute precision, so
             // seconds are lost.
-            SecondaryValueAsTime = new DateTime((long)SecondaryValue).ToString("MM-dd-yy HH:mm");
+            SecondaryValueAsTime = new DateTime((long)Coordinate.SecondaryValue).ToString("MM-dd-yy HH:mm");
         }
 
         /// <summary>Event raised when a property on this object has a new value.</summary>

@@ -7,12 +7,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Threading;
 
-using ActiproSoftware.Products.Shared.OutputManagement;
-using ActiproSoftware.Windows.Controls.Docking.Managers;
 using ActiproSoftware.Windows.Controls.Docking;
-using ActiproSoftware.Windows.Themes;
 
-using TViewClient;
 using TViewService;
 using System.Windows.Threading;
 using System.ComponentModel;

@@ -193,6 +193,7 @@ namespace TViewClient_A
                     {
                         TV2ChannelViewItem item00 = new TV2ChannelViewItem();
                         item00.deviceSensorName = device.Location + " : " + sensor.SensorName;
+                        item00.DeviceSerial = device.SerialNumber;
                         item00.portNumber = sensor.PortNumber.ToString();
                         item00.lastConnection = device.LastConnection;
                         item00.lastStored = sensor.LastStored;
@@ -265,20 +266,20 @@ namespace TViewClient_A
                         // The five-minute maximum is coloured HI or LO only while the sensor's
                         // alarm is enabled. With alarms disabled it is always OK.
                         if (channel.FiveMinMax > channel.MaxAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.HI;
+                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.HighAlarm;
                         else if (channel.FiveMinMax < channel.MinAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.LO;
+                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.LowAlarm;
                         else
-                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.OK;
+                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.Nominal;
                         item00.FiveMinMin = channel.FormattedFiveMinMin(TViewService.TViewConfigurationSys.Instance.DisplayinF);
                         // Same rule for the five-minute minimum, so a minimum above MaxAlarm is
                         // also shown as HI.
                         if (channel.FiveMinMin > channel.MaxAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.HI;
+                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.HighAlarm;
                         else if (channel.FiveMinMin < channel.MinAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.LO;
+                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.LowAlarm;
                         else
-                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.OK;
+                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.Nominal;
 
                         var tempList = new ActiproSoftware.Windows.DeferrableObservableCollection<double>();
                         if (ChannelList.Count > 0)
@@ -361,6 +362,7 @@ namespace TViewClient_A
                         }
 
                         item00.deviceSensorName = device.Location + " : " + sensor.SensorName;
+                        item00.DeviceSerial = device.SerialNumber;
                         item00.portNumber = sensor.PortNumber.ToString();
                         item00.lastConnection = device.LastConnection;
                         item00.lastStored = sensor.LastStored;
@@ -422,18 +424,18 @@ namespace TViewClient_A
                         item00.AlarmCode = channel.AlarmCode;
                         item00.FiveMinMax = channel.FormattedFiveMinMax(TViewService.TViewConfigurationSys.Instance.DisplayinF);
                         if (channel.FiveMinMax > channel.MaxAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.HI;
+                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.HighAlarm;
                         else if (channel.FiveMinMax < channel.MinAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.LO;
+                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.LowAlarm;
                         else
-                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.OK;
+                            item00.FiveMinMaxColor = TViewService.ChannelAlarmState.Nominal;
                         item00.FiveMinMin = channel.FormattedFiveMinMin(TViewService.TViewConfigurationSys.Instance.DisplayinF);
                         if (channel.FiveMinMin > channel.MaxAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.HI;
+                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.HighAlarm;
                         else if (channel.FiveMinMin < channel.MinAlarm && sensor.AlarmEnabled)
-                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.LO;
+                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.LowAlarm;
                         else
-                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.OK;
+                            item00.FiveMinMinColor = TViewService.ChannelAlarmState.Nominal;
 
                         var tempList = new ActiproSoftware.Windows.DeferrableObservableCollection<double>();
                         if (ChannelList.Count > 0)

@@ -35,6 +35,21 @@ namespace TViewClient_A
 
         }
 
+        /// <summary>The devices that the window's device list offers.</summary>
+        public List<TViewDBDeviceInfo> devices = new List<TViewDBDeviceInfo>();
+
+        /// <summary>
+        /// Switches to the device named "location : serial" and loads its contacts from the service.
+        /// </summary>
+        public void Initialize(string name)
+        {
+            device = devices.First(d => d.Location + " : " + d.SerialNumber == name);
+            TViewDeviceNotificationsResponse response = TViewServerCommHandler.Instance.SendRecieve(
+                new TViewGetDeviceNotification { deviceSerial = device.SerialNumber }) as TViewDeviceNotificationsResponse;
+            deviceNotifications = response?.Notifications ?? new TViewTV2DeviceNotification { serialNumber = device.SerialNumber };
+            Initialize();
+        }
+
         public void Initialize()
         {
             deviceName = device.Location + " : " + device.SerialNumber;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using TomsToolbox.Wpf.Composition.AttributedModel;
-using TViewClient;
 using ActiproSoftware.Windows.Controls.Editors;
 
 namespace TViewClient_A

@@ -10,13 +10,6 @@ namespace TViewClient_A
     /// Interaction logic for SimpleInput.xaml
     /// </summary>
 
-    public enum SimpleInputType
-    {
-        None,
-        Email,
-        IPAddress
-    }
-
     public partial class SimpleInput : Window
     {
         /// <summary>

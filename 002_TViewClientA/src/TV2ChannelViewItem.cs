@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
-using TViewClient;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using TViewService;
@@ -18,6 +17,8 @@ namespace TViewClient_A
     {
 
         public string deviceSensorName { get; set; }
+        /// <summary>Serial number of the TV2 the channel belongs to.</summary>
+        public string DeviceSerial { get; set; }
         public string portNumber { get; set; }
 
         /// <summary>
@@ -63,10 +64,10 @@ namespace TViewClient_A
              get {
                 switch (alarmType)
                 {
-                    case ChannelAlarmState.Normal:
-                    case ChannelAlarmState.Disabled:
+                    case ChannelAlarmState.Nominal:
+                    case ChannelAlarmState.NoAlarmSet:
                         return 1;
-                    case ChannelAlarmState.LowAleart:
+                    case ChannelAlarmState.LowAlert:
                     case ChannelAlarmState.LowAlarm:
                         return 0;
                  default:
@@ -83,19 +84,19 @@ namespace TViewClient_A
             get {
                 switch (alarmType)
                 {
-                    case ChannelAlarmState.Normal:
+                    case ChannelAlarmState.Nominal:
                         return "Nominal";
                     case ChannelAlarmState.Disconnected:
                         return "Disconnected";
                     case ChannelAlarmState.HighAlarm:
                         return "Alarm: Reading is above "+ MaxAlarm;
-                    case ChannelAlarmState.HighAleart:
+                    case ChannelAlarmState.HighAlert:
                         return "Alert: Reading is above " + MaxAlarm;
                     case ChannelAlarmState.LowAlarm:
                         return "Alarm:  Reading is below "+ MinAlarm;
-                    case ChannelAlarmState.LowAleart:
+                    case ChannelAlarmState.LowAlert:
                         return "Alert:  Reading is below "+ MinAlarm;
-                    case ChannelAlarmState.Disabled:
+                    case ChannelAlarmState.NoAlarmSet:
                         return "Alarms Disabled";
                     default:
                         return "";

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-using TViewClient;
 
 namespace TViewClient_A
 {
@@ -168,6 +167,26 @@ namespace TViewClient_A
                 }
                 CurrentChannelList = devicesvisibleList;
             }
+        }
+
+        private int currentDevice;
+
+        /// <summary>
+        /// Shows the channels of the device at index and sets whether that TV2 is shown (the TV2 box
+        /// of the configuration window).
+        /// </summary>
+        public void SwitchCurrentDevice(int index, bool? tv2Visible)
+        {
+            SwitchCurrentDevice(index);
+            currentDevice = index;
+            if (tv2Visible.HasValue)
+                TV2CVisibilityChecked(tv2Visible.Value);
+        }
+
+        public void TV2CVisibilityChecked(bool visible)
+        {
+            if (currentDevice >= 0 && currentDevice < DeviceList.Count)
+                DeviceList[currentDevice].ItemVisibility = visible;
         }
 
         private void NotifyPropertyChanged([CallerMemberName] string propertyName = "")

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TViewService;
-using TViewClient;
 
 namespace TViewClient_A
 {

@@ -2,7 +2,6 @@ using ActiproSoftware.Windows.Controls.Docking;
 using System.Windows;
 using System.Windows.Controls;
 using TomsToolbox.Wpf.Composition.AttributedModel;
-using TViewClient;
 
 namespace TViewClient_A
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Docking;
 using TViewService;
-using TViewClient;
 
 namespace TViewClient_A
 {

@@ -12,6 +12,13 @@ namespace TViewClient_A
     /// </summary>
     public partial class RegisterTV2Window : ActiproSoftware.Windows.Controls.Docking.ToolWindow, INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private void NotifyPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
         /// <summary>
         /// Data bindable element to indicate if target device is connected and data is available.
         /// </summary>
@@ -277,6 +284,14 @@ namespace TViewClient_A
                 }              
             }
 
+            // The list box replaces the device's alert list entirely, in list order. An empty list
+            // box clears all alerts.
+            deviceInfo.Info.AlertEmails.Clear();
+            foreach (string s in AlertEmailList.Items)
+            {
+                deviceInfo.Info.AlertEmails.Add(s);
+            }
+
             TViewService.TViewRegisterTV2 msg = new TViewService.TViewRegisterTV2();
             msg.SessionId = TViewSessionParameters.Instance.SessionId;
             msg.Device = deviceInfo.Info;
@@ -445,6 +460,14 @@ namespace TViewClient_A
             SerNum.Text = deviceInfo.Info.SerialNumber;
             Firmware.Text = deviceInfo.Info.Firmware;
             IPAddress.Text = deviceInfo.Info.IPAddress;
+
+            AlertEmailList.Items.Clear();
+
+            foreach (string s in deviceInfo.Info.AlertEmails)
+            {
+                AlertEmailList.Items.Add(s);
+            }
+
             DeviceLocation.Text = deviceInfo.Info.Location;
             string portdetails;
             foreach (var sensor in deviceInfo.Info.Sensors)
@@ -500,6 +523,24 @@ namespace TViewClient_A
                 }
             }
 
+        }
+    
+        private void AddEmailButton_Click(object sender, RoutedEventArgs e)
+        {
+            // If the answer equals this placeholder, it is treated as no entry and not added.
+            string defaultEmail = "Your.Name@provider.com";
+            SimpleInput window = new SimpleInput("Please enter an email address:", defaultEmail, SimpleInputType.Email);
+            bool? DR = window.ShowDialog();
+            if((DR == true) && (!defaultEmail.Equals(window.Answer)))
+            {
+                AlertEmailList.Items.Add(window.Answer);
+            }
+
+        }
+
+        private void RemoveEmailButton_Click(object sender, RoutedEventArgs e)
+        {
+            AlertEmailList.Items.Remove(AlertEmailList.SelectedItem);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using DataGridExtensions;
-using ActiproSoftware.Windows.Data;
 using TomsToolbox.Wpf.Composition.AttributedModel;
 using TomsToolbox.Wpf;
 using TViewService;
@@ -289,7 +288,7 @@ namespace TViewClient_A
             foreach (var channel in sensor.Channels)
             {
                 double value;
-                if (channel.ChannelType == TViewDeviceChannelType.Temperature)
+                if (channel.ChannelType == TViewDeviceChannelType.TEMPERATURE)
                 {
                     value = ConvertCurrentReadingToF(channel.OldReading);
                 }
@@ -1255,7 +1254,7 @@ namespace TViewClient_A
                     // is matched on the enum's name, since _chan0type holds that string.
                     if (_tempType == TViewTemperatureType.F)
                     {
-                        if (_chan0type.Equals(TViewDeviceChannelType.Temperature.ToString()))
+                        if (_chan0type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
                         {
                             val = ConvertCurrentReadingToF(val);
                         }
@@ -1285,7 +1284,7 @@ namespace TViewClient_A
                     var val = item.Sample;
                     if (_tempType == TViewTemperatureType.F)
                     {
-                        if (_chan1type.Equals(TViewDeviceChannelType.Temperature.ToString()))
+                        if (_chan1type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
                         {
                             val = ConvertCurrentReadingToF(val);
                         }
@@ -1411,7 +1410,7 @@ namespace TViewClient_A
                     {
                         if (_tempType == TViewTemperatureType.F)
                         {
-                            if (_chan0type.Equals(TViewDeviceChannelType.Temperature.ToString()))
+                            if (_chan0type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
                             {
                                 fVal = ConvertCurrentReadingToF(fVal);
                             }
@@ -1468,7 +1467,7 @@ namespace TViewClient_A
                     {
                         if (_tempType == TViewTemperatureType.F)
                         {
-                            if (_chan1type.Equals(TViewDeviceChannelType.Temperature.ToString()))
+                            if (_chan1type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
                             {
                                 fVal = ConvertCurrentReadingToF(fVal);
                             }
@@ -1602,7 +1601,7 @@ namespace TViewClient_A
                 bool convert = false;
                 switch (channel.ChannelType)
                 {
-                    case TViewDeviceChannelType.Temperature:
+                    case TViewDeviceChannelType.TEMPERATURE:
                         if (_tempType == TViewTemperatureType.F)
                         {
                             value = ConvertCurrentReadingToF(value);
@@ -1668,7 +1667,7 @@ namespace TViewClient_A
         private void ConvertAllToF()
         {
             // Only channel 0 points, extremes and limits are rescaled here.
-            if (_chan0type.Equals(TViewDeviceChannelType.Temperature.ToString()))
+            if (_chan0type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
             {
 
                 foreach (DateTimePoint point in _observableValuesChan0)
@@ -1693,7 +1692,7 @@ namespace TViewClient_A
         }
         private void ConvertAlltoC()
         {
-            if (_chan0type.Equals(TViewDeviceChannelType.Temperature.ToString()))
+            if (_chan0type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
             {
                 foreach (DateTimePoint point in _observableValuesChan0)
                 {

@@ -37,6 +37,13 @@ namespace TViewClient_A
         IPAddress = 2,
     }
 
+    /// <summary>The alarm types that start a channel's alarm, shaded on the charts.</summary>
+    public static class TViewAlarmType
+    {
+        public const TViewService.AlarmType Channel0 = TViewService.AlarmType.AlarmStart0;
+        public const TViewService.AlarmType Channel1 = TViewService.AlarmType.AlarmStart1;
+    }
+
     public enum DateChangeType
     {
         LastDay = 0,

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using TViewClient_A.Properties;
 using TViewService;
 
 namespace TViewClient_A
@@ -36,7 +35,7 @@ namespace TViewClient_A
         {
             TViewServerResponse response;
             System.Net.Sockets.Socket socket = new Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
-            IAsyncResult result = socket.BeginConnect(TViewClient_A.Properties.Settings.Default.ServerIPAddress, Settings.Default.ServerIPPort, null, null);
+            IAsyncResult result = socket.BeginConnect(TViewConfigurationSys.Instance.parameters.ServerIPAddress, TViewConfigurationSys.Instance.parameters.ServerIPPort, null, null);
             byte[] sendBuffer = TViewClientRequest.Serialize(request);
             byte[] buffer = new byte[20048576];
              buffer = new byte[2048576];
@@ -122,7 +121,7 @@ namespace TViewClient_A
         {
             TViewServerResponse response = new TViewServerResponse();
             System.Net.Sockets.Socket socket = new Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
-            IAsyncResult result = socket.BeginConnect(TViewClient_A.Properties.Settings.Default.ServerIPAddress, Settings.Default.ServerIPPort, null, null);
+            IAsyncResult result = socket.BeginConnect(TViewConfigurationSys.Instance.parameters.ServerIPAddress, TViewConfigurationSys.Instance.parameters.ServerIPPort, null, null);
             byte[] sendBuffer = TViewClientRequest.Serialize(request);
              byte[] buffer = new byte[20048576];
             buffer = new byte[20048576];

@@ -80,7 +80,12 @@ namespace TViewService
         PRESSURE = 2,
 
         /// <summary> The channel type is not known. Normally invalid value or uninitialized. </summary>
-        UNKNOWN = 3
+        UNKNOWN = 3,
+
+        /// <summary> Other channel kinds that the clients show. </summary>
+        DigitalValue = 4,
+        AnalogValue = 5,
+        Distance = 6
     }
 
     /// <summary>
