@@ -302,6 +302,15 @@ namespace TViewClient_A
         }
 
         /// <summary>
+        /// The alarm rows of a group, through its sub-groups.
+        /// </summary>
+        private static IEnumerable<AlarmListViewItem> ItemsOf(object groupOrItem)
+        {
+            CollectionViewGroup group = groupOrItem as CollectionViewGroup;
+            return group == null ? new[] { (AlarmListViewItem)groupOrItem } : group.Items.SelectMany(ItemsOf);
+        }
+
+        /// <summary>
         /// The header checkbox's DataContext is the CollectionViewGroup it belongs to. Only items
         /// in that group that passed the filter are changed.
         /// </summary>
@@ -309,9 +318,9 @@ namespace TViewClient_A
         {
 
             //loop thru all visible
-            foreach (Object item in ((((sender as CheckBox).DataContext as CollectionViewGroup).Items)))
+            foreach (AlarmListViewItem item in ItemsOf((sender as CheckBox).DataContext))
             {
-                ((AlarmListViewItem)item).reviewed = true;
+                item.reviewed = true;
             }
            
 
@@ -320,9 +329,9 @@ namespace TViewClient_A
         {
 
             //loop thru all visible
-            foreach (Object item in ((((sender as CheckBox).DataContext as CollectionViewGroup).Items)))
+            foreach (AlarmListViewItem item in ItemsOf((sender as CheckBox).DataContext))
             {
-                ((AlarmListViewItem)item).delete = true;
+                item.delete = true;
             }
         }
 
@@ -331,17 +340,17 @@ namespace TViewClient_A
         {
 
             //loop thru all visible
-            foreach (Object item in ((((sender as CheckBox).DataContext as CollectionViewGroup).Items)))
+            foreach (AlarmListViewItem item in ItemsOf((sender as CheckBox).DataContext))
             {
-                ((AlarmListViewItem)item).reviewed = false;
+                item.reviewed = false;
             }
         }
         private void DeleteAll_Check_Unchecked(object sender,RoutedEventArgs e)
         {
             //loop thru all visible
-            foreach (Object item in ((((sender as CheckBox).DataContext as CollectionViewGroup).Items)))
+            foreach (AlarmListViewItem item in ItemsOf((sender as CheckBox).DataContext))
             {
-                ((AlarmListViewItem)item).delete = false;
+                item.delete = false;
             }
         }
         private void checkTemplate_Checked(object sender, RoutedEventArgs e)

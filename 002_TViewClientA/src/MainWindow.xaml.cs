@@ -38,6 +38,8 @@ namespace TViewClient_A
         {
             ActiproSoftware.Products.ActiproLicenseManager.RegisterLicense("Jordan Example", "LICENSE_KEY_PLACEHOLDER");
 
+            Logon();
+
             mainWidnowVM = new MainWindowViewModel();
             listSemaphore = new Semaphore(2, 3, "TV2List");
             _channelList = new ObservableCollection<TV2ChannelViewItem>();
@@ -78,6 +80,34 @@ namespace TViewClient_A
             TV2GridView.Activate();
         }
 
+        /// <summary>
+        /// Asks for user id and password until the service accepts them. Cancel ends the program; when
+        /// the service cannot be reached the window opens and says so.
+        /// </summary>
+        private void Logon()
+        {
+            while (true)
+            {
+                SimpleInput user = new SimpleInput("TView user ID:", TViewSessionParameters.Instance.UserId ?? "");
+                SimpleInput password = new SimpleInput("Password:");
+                if (user.ShowDialog() != true || password.ShowDialog() != true)
+                {
+                    Application.Current.Shutdown();
+                    return;
+                }
+                TViewServerResponse response = TViewServerCommHandler.Instance.SendRecieve(new TViewLogonMessage { UserID = user.Answer, Password = password.Answer });
+                if (response is TViewLogonSuccessful)
+                {
+                    TViewSessionParameters.Instance.SessionId = response.SessionId;
+                    TViewSessionParameters.Instance.UserId = user.Answer;
+                    return;
+                }
+                if (!(response is TViewLogonUnsuccessful))
+                    return;
+                MessageBox.Show("Logon refused: unknown user ID or wrong password.", "TView Logon");
+            }
+        }
+
         private void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
         {
             if (PropertyChanged != null)
@@ -95,7 +125,7 @@ namespace TViewClient_A
             if (RefreshData())
             {
                 //populate TreeListView with TViewInfo
-                mainWidnowVM.TV2ListConcurrantTime = DateTime.Now;
+                mainWidnowVM.TV2ListConcurrantTime = mainWidnowVM.TV2List.LastConfigChange;
                 PopulateTV2TreeView();
             }
             else
@@ -129,6 +159,9 @@ namespace TViewClient_A
         {
             if (RefreshData())
             {
+                // the tree belongs to the UI thread
+                Utilities.Dispatch.ToUi(() =>
+                {
                 if (mainWidnowVM.TV2List.deviceList.Count() == 0 || (mainWidnowVM.TV2List.deviceList.Count() != this.TV2EditView.Items.Count - 1))
                 {
                     if (mainWidnowVM.TV2List.LastConfigChange != mainWidnowVM.TV2ListConcurrantTime)
@@ -190,6 +223,7 @@ namespace TViewClient_A
                         }
                     }
                 }
+                });
             }
 
 
@@ -360,10 +394,13 @@ namespace TViewClient_A
             NotificationConfigurationViewModel vm = new NotificationConfigurationViewModel();
             vm.device = device;
             vm.deviceNotifications = deviceNotifications;
+            vm.devices = this.mainWidnowVM.TV2List.deviceList;
             vm.Initialize();
 
             NotificationConfigurationWindow viewWindow = new NotificationConfigurationWindow();
             viewWindow.DataContext = vm;
+            viewWindow.DeviceListCombo.ItemsSource = vm.devices.Select(dev => dev.Location + " : " + dev.SerialNumber).ToList();
+            viewWindow.DeviceListCombo.SelectedValue = vm.deviceName;
             viewWindow.Show();
         }
 
@@ -609,6 +646,13 @@ namespace TViewClient_A
             viewModel.Properties.ServerIPAddress = TViewConfigurationSys.Instance.parameters.ServerIPAddress;
             viewModel.Properties.ServerPort = TViewConfigurationSys.Instance.parameters.ServerIPPort;
             viewModel.Properties.ChannelViewInF = TViewConfigurationSys.Instance.parameters.DisplayinF;
+            if (TViewServerCommHandler.Instance.SendRecieve(new TViewServerConfigRequest()) is TViewServerConfigResponse smtp && smtp.response != null)
+            {
+                viewModel.Properties.smtpClient = smtp.response.Host;
+                viewModel.Properties.smtpPort = smtp.response.Port.ToString();
+                viewModel.Properties.credentialEmail = smtp.response.UserName;
+                viewModel.Properties.credentialPassword = smtp.response.Password;
+            }
 
             SettingsWindow newWindow = new SettingsWindow();
             newWindow.DataContext = viewModel;

@@ -20,12 +20,28 @@ namespace TViewClient_A
             // The DataContext must be a SettingsWindowViewModel. Otherwise x is null and the next
             // line throws.
             var x = this.DataContext as SettingsWindowViewModel;
-            // Only the temperature unit is copied into the service configuration here. The network
-            // and e-mail values are not written by this handler.
+            // The server address and the temperature unit are the client's settings; the e-mail
+            // values are the service's SMTP settings.
             TViewService.TViewConfigurationSys.Instance.DisplayinF = x.Properties.ChannelViewInF;
+            TViewService.TViewConfigurationSys.Instance.parameters.ServerIPAddress = x.Properties.ServerIPAddress;
+            TViewService.TViewConfigurationSys.Instance.parameters.ServerIPPort = x.Properties.ServerPort;
 
             // This runs after the assignment so that the saved configuration holds the new unit.
             TViewService.TViewConfigurationSys.Instance.SaveDatabase();
+            int smtpPort;
+            TViewService.TViewServerResponse answer = TViewServerCommHandler.Instance.SendRecieve(new TViewService.TViewServerConfigUpdateRequest
+            {
+                parameters = new TViewService.SMTPEmailConfig
+                {
+                    Host = x.Properties.smtpClient,
+                    Port = int.TryParse(x.Properties.smtpPort, out smtpPort) ? smtpPort : 25,
+                    UserName = x.Properties.credentialEmail,
+                    Password = x.Properties.credentialPassword,
+                    FromAddress = x.Properties.credentialEmail
+                }
+            });
+            if (!(answer is TViewService.TViewServerConfigUpdateSuccessful))
+                MessageBox.Show("The e-mail settings were not saved by the TView server.");
             this.Close();
         }
     }

@@ -79,6 +79,7 @@ namespace TViewClient_A
         public void ExportData_Click(MainWindow mWindow)
         {
             var tempValue = Value.Remove(0, 8);
+            mWindow.CreateDataExportWindow(tempValue);
         }
 
 

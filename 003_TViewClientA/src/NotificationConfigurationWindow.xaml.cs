@@ -115,9 +115,9 @@ namespace TViewClient_A
             request.SessionId = TViewSessionParameters.Instance.SessionId;
             request.newNotifications = ((NotificationConfigurationViewModel)DataContext).deviceNotifications;
             object answer = TViewServerCommHandler.Instance.SendRecieve(request);
-            // Only a TViewDeviceNotificationUpdated reply counts as success; any other reply type
-            // keeps the window open with the edits intact so the user can retry.
-            if (answer.GetType() == typeof(TViewService.TViewDeviceNotificationUpdated))
+            // Only an accepted TViewDeviceNotificationUpdated reply counts as success; a refusal or
+            // any other reply keeps the window open with the edits intact so the user can retry.
+            if (answer is TViewService.TViewDeviceNotificationUpdated updated && updated.response)
             {
                 MessageBox.Show("Notifications updated");
                 // Both change markers are reset before closing so the saved state is the new

@@ -313,6 +313,10 @@ namespace TViewClient_A
                 this.Close();
 
             }
+            else if (result.GetType() == typeof(TViewService.TViewDeviceOffline))
+            {
+                System.Windows.Forms.MessageBox.Show("The TV2 is offline; it was not registered.");
+            }
             else
             {
                 System.Windows.Forms.MessageBox.Show(String.Format("Unexpected server response {0}", result.GetType().ToString()));
@@ -396,12 +400,14 @@ namespace TViewClient_A
             var result = TViewServerCommHandler.Instance.SendRecieve(msg);
 
             //Success condition
-            if (result.GetType() == typeof(TViewService.TViewDeviceRemoved))
-               if(((TViewService.TViewDeviceRemoved)result).success == true)
+            if (result.GetType() == typeof(TViewService.TViewDeviceRemoved) && ((TViewService.TViewDeviceRemoved)result).success == true)
                 {
                     System.Windows.Forms.MessageBox.Show("Device Removed");
+                    UpdateTV2List?.Invoke(this, EventArgs.Empty);
                     this.Close();
-                }  
+                }
+            else
+                System.Windows.Forms.MessageBox.Show("The device was not removed.");
         }
 
         /// <summary>

@@ -1304,8 +1304,12 @@ namespace TViewClient_A
 
                 // The X unit width is the gap between the first two channel-0 points, so one unit
                 // spans one sample.
+                // one point alone gives no sample width
+                if (_observableValuesChan0.Count > 1)
+                {
                 TimeSpan displayUnit = chan0Series.Values.ElementAt(1).DateTime - chan0Series.Values.ElementAt(0).DateTime;
                 XAxes.First().UnitWidth = displayUnit.Ticks;
+                }
             }
             if (_observableValuesChan1.Count == 0)
             {
@@ -1485,8 +1489,12 @@ namespace TViewClient_A
             {
                 chan0Series.IsVisible = true;
                 chan0Label.IsVisible = true;
+                // one point alone gives no sample width
+                if (_observableValuesChan0.Count > 1)
+                {
                 TimeSpan displayUnit = chan0Series.Values.ElementAt(1).DateTime - chan0Series.Values.ElementAt(0).DateTime;
                 XAxes.First().UnitWidth = displayUnit.Ticks;
+                }
             }
             if (_observableValuesChan1.Count == 0)
             {
@@ -1563,11 +1571,11 @@ namespace TViewClient_A
             {
                 // 'C' and 'D' map to fixed texts. Any other status code shows the time of this
                 // reading.
-                if (sensor.SensorConnectionStatus.Equals('C'))
+                if (sensor.SensorConnectionStatus.Equals("C"))
                 {
                     ConnectionStatus = "Connected";
                 }
-                else if (sensor.SensorConnectionStatus.Equals('D'))
+                else if (sensor.SensorConnectionStatus.Equals("D"))
                 {
                     ConnectionStatus = "Disconnected";
                 }
@@ -1661,7 +1669,7 @@ namespace TViewClient_A
             }
             if (maxViewValues[1] > Chan1MaxViewLimit)
             {
-                Chan1MaxViewLimit = minViewValues[1];
+                Chan1MaxViewLimit = maxViewValues[1];
             }
         }
         private void ConvertAllToF()

@@ -36,6 +36,7 @@ namespace TViewClient_A
             TViewServerResponse response;
             System.Net.Sockets.Socket socket = new Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
             IAsyncResult result = socket.BeginConnect(TViewConfigurationSys.Instance.parameters.ServerIPAddress, TViewConfigurationSys.Instance.parameters.ServerIPPort, null, null);
+            request.SessionId = TViewSessionParameters.Instance.SessionId;
             byte[] sendBuffer = TViewClientRequest.Serialize(request);
             byte[] buffer = new byte[20048576];
              buffer = new byte[2048576];
@@ -122,6 +123,7 @@ namespace TViewClient_A
             TViewServerResponse response = new TViewServerResponse();
             System.Net.Sockets.Socket socket = new Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
             IAsyncResult result = socket.BeginConnect(TViewConfigurationSys.Instance.parameters.ServerIPAddress, TViewConfigurationSys.Instance.parameters.ServerIPPort, null, null);
+            request.SessionId = TViewSessionParameters.Instance.SessionId;
             byte[] sendBuffer = TViewClientRequest.Serialize(request);
              byte[] buffer = new byte[20048576];
             buffer = new byte[20048576];
@@ -189,7 +191,7 @@ namespace TViewClient_A
 
                     catch (Exception)
                     {
-                        return null;
+                        response = null;
                     }
 
                     return response;

@@ -322,17 +322,14 @@ namespace ActiproSoftware.Windows.Controls.Grids
     /// <summary>Lists the property models that its data factory gives for DataObject: a name and an editable value each.</summary>
     public class PropertyGrid : ItemsControl
     {
-        private object dataObject;
+        public static readonly DependencyProperty DataObjectProperty = DependencyProperty.Register(nameof(DataObject), typeof(object), typeof(PropertyGrid),
+            new PropertyMetadata(null, (d, e) => ((PropertyGrid)d).Refresh()));
         private TypeDescriptorFactory dataFactory = new TypeDescriptorFactory();
 
         public object DataObject
         {
-            get { return dataObject; }
-            set
-            {
-                dataObject = value;
-                Refresh();
-            }
+            get { return GetValue(DataObjectProperty); }
+            set { SetValue(DataObjectProperty, value); }
         }
 
         public TypeDescriptorFactory DataFactory
@@ -355,7 +352,7 @@ namespace ActiproSoftware.Windows.Controls.Grids
 
         public void Refresh()
         {
-            ItemsSource = dataObject == null ? null : dataFactory.GetProperties(dataObject);
+            ItemsSource = DataObject == null ? null : dataFactory.GetProperties(DataObject);
         }
     }
 }
