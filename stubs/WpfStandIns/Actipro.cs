@@ -246,9 +246,9 @@ namespace ActiproSoftware.Windows.Controls.Grids
         {
             ContextMenuOpening += (sender, e) =>
             {
-                TreeListBoxItemMenuEventArgs args = new TreeListBoxItemMenuEventArgs(SelectedItem) { Menu = new ContextMenu() };
+                TreeListBoxItemMenuEventArgs args = new TreeListBoxItemMenuEventArgs(SelectedItem);
                 ItemMenuRequested?.Invoke(this, args);
-                if (args.Menu.Items.Count == 0)
+                if (args.Menu == null || args.Menu.Items.Count == 0)
                     e.Handled = true;
                 else
                     ContextMenu = args.Menu;
