@@ -9,11 +9,21 @@ set +e
 # the WinForms client's tests need a display: without one they get an Xvfb of their own
 if [ -z "$DISPLAY" ]; then
     display=99
-    while [ -e /tmp/.X11-unix/X$display ] || [ -e /tmp/.X$display-lock ]; do display=$((display + 1)); done
-    Xvfb :$display -screen 0 1280x1024x24 >/dev/null 2>&1 &
-    trap "kill $! 2>/dev/null" EXIT
-    while [ ! -e /tmp/.X11-unix/X$display ]; do sleep 0.2; done
+    while :; do
+        if [ ! -e /tmp/.X11-unix/X$display ] && [ ! -e /tmp/.X$display-lock ]; then
+            Xvfb :$display -screen 0 1280x1024x24 -nolisten tcp >/dev/null 2>&1 &
+            xvfb=$!
+            for i in $(seq 50); do
+                [ -e /tmp/.X11-unix/X$display ] || ! kill -0 $xvfb 2>/dev/null && break
+                sleep 0.2
+            done
+            [ -e /tmp/.X11-unix/X$display ] && kill -0 $xvfb 2>/dev/null && break
+        fi
+        display=$((display + 1))
+    done
+    trap "kill $xvfb 2>/dev/null" EXIT
     export DISPLAY=:$display
+    sleep 1
 fi
 mono "$runner" tests/TViewService.Tests/bin/Debug/net48/TViewService.Tests.dll -parallel none | tee /tmp/tview-test-output.txt
 status=${PIPESTATUS[0]}
