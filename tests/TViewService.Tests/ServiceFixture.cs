@@ -81,9 +81,9 @@ namespace TViewService.Tests
             return port;
         }
 
-        public TViewServerResponse Send(TViewClientRequest request)
+        public TViewServerResponse Send(TViewClientRequest request, int port = 0)
         {
-            using (TcpClient client = new TcpClient("127.0.0.1", Port))
+            using (TcpClient client = new TcpClient("127.0.0.1", port == 0 ? Port : port))
             {
                 byte[] data = TViewClientRequest.Serialize(request);
                 client.GetStream().Write(data, 0, data.Length);
