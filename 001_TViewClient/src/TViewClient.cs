@@ -402,6 +402,8 @@ namespace TViewClient
             TViewRegistrationForm regWindow = new TViewRegistrationForm();
 
             DialogResult userInput = regWindow.ShowDialog();
+            // disposed here: under Mono a form left to the finalizer lays out its own fonts after they are gone
+            regWindow.Dispose();
         }
 
         private void EditTV2MenuItem_Click(object sender, EventArgs e)
@@ -418,7 +420,10 @@ namespace TViewClient
                 MessageBox.Show("CE001: TView Server is unreachable.", "Communication Error");
                 return;
             }
-            new TViewRegistrationForm(device).ShowDialog();
+            using (TViewRegistrationForm regWindow = new TViewRegistrationForm(device))
+            {
+                regWindow.ShowDialog();
+            }
         }
 
         private void RemoveTV2MenuItem_Click(object sender, EventArgs e)
