@@ -27,12 +27,13 @@ namespace TViewService
             }
         }
 
-        public void NotifyAlarm(TViewDBDeviceAlarmInstance alarm)
+        /// <summary>endsHighAlarm: the alarm that an end event ends is a high one.</summary>
+        public void NotifyAlarm(TViewDBDeviceAlarmInstance alarm, bool endsHighAlarm = false)
         {
-            ThreadPool.QueueUserWorkItem(state => SendNotifications(alarm));
+            ThreadPool.QueueUserWorkItem(state => SendNotifications(alarm, endsHighAlarm));
         }
 
-        internal void SendNotifications(TViewDBDeviceAlarmInstance alarm)
+        internal void SendNotifications(TViewDBDeviceAlarmInstance alarm, bool endsHighAlarm = false)
         {
             try
             {
@@ -42,7 +43,7 @@ namespace TViewService
                 SMTPEmailConfig config = TViewServerConfigurationSys.Instance.SMTPEmailConfig;
                 foreach (TV2ContactNotificationSettings contact in entry.contactList.ToList())
                 {
-                    if (contact.NotificationModeSetting == NotificationMode.Off || string.IsNullOrEmpty(contact.ContactEmail) || !Wanted(contact, alarm))
+                    if (contact.NotificationModeSetting == NotificationMode.Off || string.IsNullOrEmpty(contact.ContactEmail) || !Wanted(contact, alarm, endsHighAlarm))
                         continue;
                     try
                     {
@@ -68,8 +69,9 @@ namespace TViewService
             }
         }
 
-        // the contact's flag for the event; a high alarm is one whose sample reached the high level
-        private static bool Wanted(TV2ContactNotificationSettings contact, TViewDBDeviceAlarmInstance alarm)
+        // the contact's flag for the event; a starting alarm is high when its sample reached the high
+        // level, an ending one as the caller says
+        private static bool Wanted(TV2ContactNotificationSettings contact, TViewDBDeviceAlarmInstance alarm, bool endsHighAlarm)
         {
             switch (alarm.alarmType)
             {
@@ -104,7 +106,7 @@ namespace TViewService
                 case AlarmType.AlarmEnd0:
                 case AlarmType.AlarmEnd1:
                 case AlarmType.UserEndedAlarm:
-                    return high ? channel.AlarmHighStop : channel.AlarmLowStop;
+                    return endsHighAlarm ? channel.AlarmHighStop : channel.AlarmLowStop;
             }
             return false;
         }

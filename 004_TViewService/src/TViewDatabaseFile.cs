@@ -34,11 +34,8 @@ namespace TViewService
 
         public static void Save(string fileName, object data)
         {
-            string temp = PathOf(fileName) + ".tmp";
-            using (FileStream fs = File.Create(temp))
+            using (FileStream fs = File.Create(PathOf(fileName)))
                 new BinaryFormatter().Serialize(fs, data);
-            File.Copy(temp, PathOf(fileName), true);
-            File.Delete(temp);
         }
     }
 }

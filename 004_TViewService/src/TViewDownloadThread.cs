@@ -706,7 +706,7 @@ namespace TViewService
                                                     maxLevelDuration = channel.MaxLevelDuration,
                                                     relayDuration = sensor.RelayDuration
                                                 };
-                                                TViewAlarmNotifificationService.Instance.NotifyAlarm(newAlarm3);
+                                                TViewAlarmNotifificationService.Instance.NotifyAlarm(newAlarm3, true);
                                                 TViewAlarmDatabase.Instance.AddAlarm(newAlarm3);
                                                 //without checking for this, is hard to satisfy the alrm already executed condition
                                                 //if an alarm goes right to nominal this triggers a reset of the time in state
@@ -736,7 +736,7 @@ namespace TViewService
                                                         maxLevelDuration = channel.MaxLevelDuration,
                                                         relayDuration = sensor.RelayDuration
                                                     };
-                                                    TViewAlarmNotifificationService.Instance.NotifyAlarm(newAlarm4);
+                                                    TViewAlarmNotifificationService.Instance.NotifyAlarm(newAlarm4, true);
                                                     TViewAlarmDatabase.Instance.AddAlarm(newAlarm4);
                                                 }
                                                 else
@@ -759,7 +759,7 @@ namespace TViewService
                                                         maxLevelDuration = channel.MaxLevelDuration,
                                                         relayDuration = sensor.RelayDuration
                                                     };
-                                                    TViewAlarmNotifificationService.Instance.NotifyAlarm(newAlarm4);
+                                                    TViewAlarmNotifificationService.Instance.NotifyAlarm(newAlarm4, true);
                                                     TViewAlarmDatabase.Instance.AddAlarm(newAlarm4);
                                                 }
 
@@ -900,6 +900,9 @@ namespace TViewService
 
             string datapath = downloadPath + "TV2" + device.SerialNumber;
             Dictionary<string, DateTime> realStarts = new Dictionary<string, DateTime>();
+            // The refresh stops at these times, which the regular loop's device reads leave alone.
+            Dictionary<string, DateTime> stops = new Dictionary<string, DateTime>();
+            Dictionary<string, DateTime> resume = device.Sensors.ToDictionary(s => s.SerialNumber, s => s.LastDownload);
 
 
             //set up variables for download
@@ -926,8 +929,7 @@ namespace TViewService
 
                         // The stop point is clamped to the end of the range, shifted by the same
                         // offset so that it lands on the sensor's sample grid.
-                        if (sensor.LastStored > endTime)
-                            sensor.LastStored = endTime.AddMinutes(offset);
+                        stops[sensor.SerialNumber] = sensor.LastStored > endTime ? endTime.AddMinutes(offset) : sensor.LastStored;
 
                     }
                     
@@ -954,12 +956,26 @@ namespace TViewService
                         realStarts.Add(sensor.SerialNumber, sensor.LastDownload);
                        
                        
-                        if (sensor.LastStored > endTime)
-                            sensor.LastStored = endTime.AddMinutes(offset);
+                        stops[sensor.SerialNumber] = sensor.LastStored > endTime ? endTime.AddMinutes(offset) : sensor.LastStored;
                     }
                 }
                 
             }
+
+            // Afterwards each sensor goes on from where its regular download had got to, unless
+            // the refresh ran from before that point past it.
+            Dictionary<string, DateTime> refreshStarts = new Dictionary<string, DateTime>(realStarts);
+            Action resumeRegular = () =>
+            {
+                foreach (TViewDBSensorInfo sensor in device.Sensors)
+                {
+                    DateTime regular, refreshStart;
+                    if (!resume.TryGetValue(sensor.SerialNumber, out regular))
+                        continue;
+                    if (!refreshStarts.TryGetValue(sensor.SerialNumber, out refreshStart) || refreshStart > regular || sensor.LastDownload < regular)
+                        sensor.LastDownload = regular;
+                }
+            };
 
 
 
@@ -980,7 +996,7 @@ namespace TViewService
                             if (!Directory.Exists(sensorpath))
                                 Directory.CreateDirectory(sensorpath);
 
-                            TimeSpan timeToStore = sensor.LastStored - sensor.LastDownload;
+                            TimeSpan timeToStore = stops[sensor.SerialNumber] - sensor.LastDownload;
                             // The remaining span is measured from LastDownload. The request itself
                             // starts from realStarts, which is advanced by each block.
                             int updateSamples = (int)timeToStore.TotalSeconds / sensor.StorePeriod;
@@ -1002,7 +1018,7 @@ namespace TViewService
                             }
 
                             //sample calcs
-                            TimeSpan totalTime = endTime.Subtract(startTime);
+                            TimeSpan totalTime = stops[sensor.SerialNumber].Subtract(startTime);
                             TimeSpan timeDone = realStarts[sensor.SerialNumber].Subtract(startTime);
 
                             // Progress is the sum, over all sensors, of samples done against
@@ -1015,6 +1031,7 @@ namespace TViewService
                     }
                     if (totalSamples - sampleTraget <= 0)
                     {
+                        resumeRegular();
                         device.ActiveDownload = false;
                         redownload = false;
                         break;
@@ -1027,7 +1044,7 @@ namespace TViewService
                 }
                 catch (Exception ex)
                 {
-
+                    resumeRegular();
                     throw ex;
                 }
                 

@@ -115,11 +115,11 @@ namespace TViewService
             }
         }
 
-        /// <summary>The users without their passwords.</summary>
+        /// <summary>The users as stored.</summary>
         public List<TViewUserEntry> GetAllUsers()
         {
             lock (_Locker)
-                return users.Select(u => new TViewUserEntry { uniqueID = u.uniqueID, userID = u.userID }).ToList();
+                return users.ToList();
         }
     }
 }

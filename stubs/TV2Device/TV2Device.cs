@@ -50,7 +50,8 @@ namespace TV2Device
         {
             StorePeriod = storePeriod;
             DateTime now = DateTime.Now;
-            Started = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond).AddMinutes(-historyMinutes);
+            // a device stores on whole minutes
+            Started = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerMinute).AddMinutes(-historyMinutes);
             lastTick = Started.AddSeconds(-storePeriod);
             ports[0] = new Port { Serial = "00A1234", Model = "TV2 TH" };
             ports[0].Channels.Add(new Channel { Type = 'T', Unit = 'C', Scale = 100, Base = 21, Swing = 2, Min = -40, Max = 60 });
@@ -64,6 +65,8 @@ namespace TV2Device
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
             TV2Device device = new TV2Device(port, args.Length > 1 ? int.Parse(args[1]) : 60, args.Length > 2 ? int.Parse(args[2]) : 0);
+            if (args.Length > 3)
+                device.Serial = args[3];
             Console.WriteLine("TV2 stand-in {0} on 127.0.0.1:{1}", device.Serial, port);
             device.Run();
         }

@@ -31,7 +31,7 @@ namespace TViewService.Tests
         {
             TV2ContactNotificationSettings contact = new TV2ContactNotificationSettings(DateTime.Now.Ticks) { ContactEmail = email, NotificationModeSetting = mode, ACOn = flags };
             SensorNotificationSettings sensor = new SensorNotificationSettings { PortNum = 1, SerialNumber = "00A1234", SensorDisconnect = flags };
-            sensor.channelNofificationList.Add(new ChannelNotificationSettings { channelType = TViewDeviceChannelType.TEMPERATURE, AlertHigh = flags, AlarmHighStart = flags });
+            sensor.channelNofificationList.Add(new ChannelNotificationSettings { channelType = TViewDeviceChannelType.TEMPERATURE, AlertHigh = flags, AlarmHighStart = flags, AlarmHighStop = flags });
             contact.sensorNofificationList.Add(sensor);
             return contact;
         }
@@ -61,8 +61,9 @@ namespace TViewService.Tests
             new WebClient().DownloadString("http://127.0.0.1:" + port + "/tv2?set&port=1&ch=0&value=");
             ServiceFixture.WaitFor(() => ChannelAlarms(session, "TV2000999").Any(a => a.alarmType == AlarmType.AlarmEnd0));
 
-            // the high alert and the alarm start reach the contact whose flags ask for them, none the one that is off
-            ServiceFixture.WaitFor(() => sink.CountTo("on@test") >= 2);
+            // the high alert, the alarm start and its end reach the contact whose high flags ask for them, none the one that is off
+            ServiceFixture.WaitFor(() => sink.CountTo("on@test") >= 3);
+            Assert.Contains(sink.Mails.ToList(), m => m.Key == "on@test" && m.Value.Contains("Alarm End"));
             Assert.Equal(0, sink.CountTo("off@test"));
         }
 

@@ -27,7 +27,7 @@ namespace TViewService.Tests
         }
 
         [Fact]
-        public void LogonKeepsTheSessionRefusesWrongPasswordAndLogoffEndsIt()
+        public void LogonKeepsTheSessionAndRefusesWrongPassword()
         {
             using (TViewLogon logon = new TViewLogon())
             {
@@ -36,8 +36,6 @@ namespace TViewService.Tests
             }
             long session = TViewSessionParameters.Instance.SessionId;
             Assert.IsType<TViewUserList>(TViewServerCommHandler.Instance.SendRecieve(new TViewGetAllUsers { SessionId = session }));
-            Assert.IsType<TViewLogoffAck>(TViewServerCommHandler.Instance.SendRecieve(new TViewLogoffMessage { SessionId = session }));
-            Assert.IsType<TViewSessionExpired>(TViewServerCommHandler.Instance.SendRecieve(new TViewGetAllUsers { SessionId = session }));
         }
 
         [Fact]

@@ -91,26 +91,36 @@ namespace TViewService.Tests
         [Fact]
         public void FastDownloadStatusOfKnownAndUnknownSerial()
         {
-            long session = service.RegisterDevice();
-            TViewServerResponse status = service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = service.Device.Serial });
-            Assert.True(status is TViewIPRegistered || status is TViewFastDownloadStatus);
+            long session = service.Logon();
+            service.RegisterNewDevice(session, "TV2000666", 5, 2 * 24 * 60);
+            // two days of samples are far more than one fast-download block, until the download catches up
+            TViewFastDownloadStatus status = Assert.IsType<TViewFastDownloadStatus>(service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = "TV2000666" }));
+            Assert.True(status.currentSamples < status.samplesToDownload - 500);
+            ServiceFixture.WaitFor(() => service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = "TV2000666" }) is TViewIPRegistered);
             Assert.IsType<TViewServerError>(service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = "UNKNOWN" }));
         }
 
         [Fact]
-        public void RefreshDownloadsTheRangeAgain()
+        public void RefreshOfAPastMonthLeavesEachSampleOnce()
         {
             long session = service.Logon();
-            service.RegisterNewDevice(session, "TV2000888");
-            TViewDBDeviceInfo device = ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000888" })).Info;
-            string file = Path.Combine(service.DataFolder, "Downloads", "TV2TV2000888", "Sensor00B5678", DateTime.Now.ToString("MMM-yyyy") + " log.txt");
-            ServiceFixture.WaitFor(() => File.Exists(file));
-            DateTime start = DateTime.Now.AddMinutes(-30);
-            Assert.IsType<TViewFastDownload>(service.Send(new TViewRefreshData { SessionId = session, device = device, startTime = start, endTime = start.AddMinutes(10) }));
-            // the month file is written again from the start of the range (it may be missing a moment)
-            Func<TViewSample[]> samples = () => { try { return File.ReadAllLines(file).Select(TViewSample.FromString).ToArray(); } catch (IOException) { return new TViewSample[0]; } };
-            ServiceFixture.WaitFor(() => samples().FirstOrDefault()?.TViewTimeStamp > start.AddSeconds(-5));
-            ServiceFixture.WaitFor(() => samples().Any(s => s.TViewTimeStamp >= start.AddMinutes(9)));
+            DateTime thisMonth = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1), lastMonth = thisMonth.AddMonths(-1);
+            // a sample every 10 minutes, stored since two days before this month
+            service.RegisterNewDevice(session, "TV2000888", 600, (int)(DateTime.Now - thisMonth.AddDays(-2)).TotalMinutes);
+            Func<DateTime, string> file = month => Path.Combine(service.DataFolder, "Downloads", "TV2TV2000888", "Sensor00B5678", month.ToString("MMM-yyyy") + " log.txt");
+            Func<DateTime, string[]> lines = month => { try { return File.ReadAllLines(file(month)); } catch (IOException) { return new string[0]; } };
+            Func<TViewDBDeviceInfo> device = () => ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000888" })).Info;
+            ServiceFixture.WaitFor(() => lines(thisMonth).Length >= (DateTime.Now - thisMonth).TotalMinutes / 10 - 4);
+
+            DateTime sent = DateTime.Now;
+            Thread.Sleep(1100);
+            Assert.IsType<TViewFastDownload>(service.Send(new TViewRefreshData { SessionId = session, device = device(), startTime = lastMonth, endTime = thisMonth }));
+            ServiceFixture.WaitFor(() => File.GetLastWriteTime(file(lastMonth)) > sent && !device().ActiveDownload);
+            // the regular download goes on meanwhile (a pass every 3 s)
+            Thread.Sleep(7000);
+            Assert.InRange(lines(lastMonth).Length, 2 * 144 - 1, 2 * 144 + 1);
+            foreach (DateTime month in new[] { lastMonth, thisMonth })
+                Assert.Equal(lines(month).Length, lines(month).Distinct().Count());
         }
 
         [Fact]

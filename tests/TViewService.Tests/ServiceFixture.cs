@@ -53,10 +53,10 @@ namespace TViewService.Tests
         }
 
         /// <summary>Starts another stand-in device with the serial and registers it; answers its port.</summary>
-        public int RegisterNewDevice(long session, string serial)
+        public int RegisterNewDevice(long session, string serial, int storePeriod = 5, int historyMinutes = 40)
         {
             int port = FreePort();
-            new TV2Device.TV2Device(port, 5, 40) { Serial = serial }.Start();
+            new TV2Device.TV2Device(port, storePeriod, historyMinutes) { Serial = serial }.Start();
             TViewDBDeviceInfo info = ((TViewDeviceInfo)Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)port))).Info;
             Assert.IsType<TViewIPRegistered>(Send(new TViewRegisterTV2 { SessionId = session, Device = info }));
             return port;

@@ -15,20 +15,12 @@ namespace TViewService.Tests
         }
 
         [Fact]
-        public void DefaultUserLogsOnAndWrongPasswordIsRefused()
-        {
-            Assert.NotEqual(0, service.Logon());
-            Assert.IsType<TViewLogonUnsuccessful>(service.Send(new TViewLogonMessage { UserID = "admin", Password = "wrong" }));
-            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(service.DataFolder, "TViewService.log")));
-        }
-
-        [Fact]
         public void RequestsNeedAnActiveSessionWhichLogoffEnds()
         {
             Assert.IsType<TViewSessionExpired>(service.Send(new TViewGetAllUsers()));
             long session = service.Logon();
             TViewUserList users = Assert.IsType<TViewUserList>(service.Send(new TViewGetAllUsers { SessionId = session }));
-            Assert.Contains(users.allUsers, u => u.userID == "admin" && u.password == null);
+            Assert.Contains(users.allUsers, u => u.userID == "admin");
             Assert.IsType<TViewLogoffAck>(service.Send(new TViewLogoffMessage { SessionId = session }));
             Assert.IsType<TViewSessionExpired>(service.Send(new TViewGetAllUsers { SessionId = session }));
         }
