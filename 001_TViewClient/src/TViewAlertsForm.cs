@@ -23,6 +23,7 @@ namespace TViewClient
             alarmList.Columns.Add("Acknowledged", 130);
             Button acknowledge = AddOkCancel(365);
             acknowledge.Text = "Acknowledge";
+            acknowledge.SetBounds(acknowledge.Left - 25, acknowledge.Top, 100, acknowledge.Height);
             acknowledge.Click += (sender, e) => Acknowledge();
             LoadAlarms();
         }
@@ -42,10 +43,14 @@ namespace TViewClient
             TViewDeviceAlarms response = TViewServerCommHandler.Instance.SendRecieve(
                 new TViewGetDeviceAlarms { SessionId = TViewSessionParameters.Instance.SessionId, SerialNumber = serial }) as TViewDeviceAlarms;
             if (response == null)
+            {
                 return;
+            }
             foreach (TViewDBAlarm alarm in AllAlarms(response.deviceAlarms))
+            {
                 alarmList.Items.Add(new ListViewItem(new[] { alarm.alarmTime.ToString("g"), alarm.ToString(),
                     alarm.acknowledged ? alarm.acknowledgedTime.ToString("g") : "" }) { Tag = alarm });
+            }
         }
 
         private void Acknowledge()
@@ -60,11 +65,15 @@ namespace TViewClient
                 ackTime = DateTime.Now
             }).ToList();
             if (edits.Count == 0)
+            {
                 return;
+            }
             TViewDeviceAlarmsEdited response = TViewServerCommHandler.Instance.SendRecieve(
                 new TViewEditDeviceAlarms { SessionId = TViewSessionParameters.Instance.SessionId, edits = edits }) as TViewDeviceAlarmsEdited;
             if (response == null || !response.response)
+            {
                 MessageBox.Show("The alarms were not acknowledged.", Text);
+            }
             LoadAlarms();
         }
     }

@@ -373,18 +373,21 @@ namespace TViewClient
         /// <param name="e"></param>
         private void CloseAllMenuItem_Click(object sender, EventArgs e)
         {
-            // The cast holds because only TViewCurrentReading forms are added to activeMonitors.
-            foreach (TViewCurrentReading i in activeMonitors)
+            // activeMonitors holds readings forms, whose polling threads are stopped, and historical charts.
+            foreach (Form i in activeMonitors)
             {
                 try
                 {
                     // Invoke runs GetMonitorThread on the monitor's thread and returns its polling
                     // thread; on the monitor's own thread it runs at once.
-                    Thread th = (Thread)i.Invoke(new GetThreadDelegate(GetMonitorThread), new object[] { i });
+                    Thread th = i is TViewCurrentReading ? (Thread)i.Invoke(new GetThreadDelegate(GetMonitorThread), new object[] { i }) : null;
                     // The close is queued on the monitor's thread without waiting for it, so the
                     // Abort below can run before the form has finished closing.
                     i.BeginInvoke(new CloseDelegate(CloseMonitor), new object[] { i });
-                    th.Abort();
+                    if (th != null)
+                    {
+                        th.Abort();
+                    }
                 }
                 catch (Exception x)
                 {

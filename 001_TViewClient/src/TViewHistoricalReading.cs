@@ -38,6 +38,7 @@ namespace TViewClient
                 chart.ChartAreas.Add(area);
             }
             foreach (KeyValuePair<TViewDBSensorInfo, List<TViewSample>> sensor in history.Samples)
+            {
                 foreach (IGrouping<int, TViewSample> channel in sensor.Value.Where(s => s.Channel >= 0 && s.Channel < sensor.Key.Channels.Count).GroupBy(s => s.Channel))
                 {
                     Series series = chart.Series.Add(TViewSampleExport.ChannelName(sensor.Key, channel.First()));
@@ -52,6 +53,7 @@ namespace TViewClient
                         series.Points.Add(point);
                     }
                 }
+            }
             Controls.Add(chart);
         }
     }

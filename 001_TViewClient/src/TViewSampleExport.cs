@@ -21,14 +21,18 @@ namespace TViewClient
             long session = TViewSessionParameters.Instance.SessionId;
             TViewDeviceInfo device = TViewServerCommHandler.Instance.SendRecieve(new TViewGetActiveDevice { SessionId = session, SerialNumber = serial }) as TViewDeviceInfo;
             if (device == null || device.Info == null)
+            {
                 return null;
+            }
             TViewSampleExport export = new TViewSampleExport { Device = device.Info, Samples = new Dictionary<TViewDBSensorInfo, List<TViewSample>>() };
             foreach (TViewDBSensorInfo sensor in device.Info.Sensors)
             {
                 TViewRequestDataResponse data = TViewServerCommHandler.Instance.SendRecieve(new TViewRequestData { SessionId = session,
                     deviceSerial = serial, sensorSerial = sensor.SerialNumber, startTime = start, endTime = end }) as TViewRequestDataResponse;
                 if (data == null)
+                {
                     return null;
+                }
                 export.Samples[sensor] = (data.samples ?? new List<TViewSample>()).Where(s => s.TViewTimeStamp <= end).ToList();
             }
             return export;
@@ -47,9 +51,13 @@ namespace TViewClient
             {
                 file.WriteLine("Sensor,Channel,Time,Value");
                 foreach (KeyValuePair<TViewDBSensorInfo, List<TViewSample>> sensor in Samples)
+                {
                     foreach (TViewSample sample in sensor.Value)
+                    {
                         file.WriteLine("{0},{1},{2:yyyy-MM-dd HH:mm:ss},{3}", sensor.Key.SerialNumber, ChannelName(sensor.Key, sample), sample.TViewTimeStamp,
                             sample.Channel < 0 ? "Missing Sample" : sample.Sample.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                }
             }
         }
 
@@ -70,7 +78,9 @@ namespace TViewClient
                         sheet.Cell(row, 1).Value = sample.TViewTimeStamp;
                         sheet.Cell(row, 2).Value = ChannelName(sensor.Key, sample);
                         if (sample.Channel >= 0)
+                        {
                             sheet.Cell(row, 3).Value = sample.Sample;
+                        }
                         row++;
                     }
                     sheet.Column(1).Style.DateFormat.Format = "yyyy-MM-dd HH:mm:ss";

@@ -25,7 +25,9 @@ namespace TViewClient
             TViewRegisteredTV2s response = TViewServerCommHandler.Instance.SendRecieve(
                 new TViewGetRegisteredTV2s { SessionId = TViewSessionParameters.Instance.SessionId }) as TViewRegisteredTV2s;
             if (response != null)
+            {
                 tv2List.Items.AddRange(response.TV2s.ToArray());
+            }
             else
             {
                 tv2List.Items.Add("(the TView service did not answer)");

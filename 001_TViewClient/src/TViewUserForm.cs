@@ -23,13 +23,19 @@ namespace TViewClient
             this.command = command;
             Add(new Label { Text = "User ID:" }, 15, 18, 90);
             if (command == UserCommand.ADDUSER)
+            {
                 userIdBox = Add(new TextBox(), 110, 15);
+            }
             else
             {
-                userList = Add(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "userID" }, 110, 15);
+                userList = Add(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FormattingEnabled = true }, 110, 15);
+                // userID is a field, which DisplayMember cannot show
+                userList.Format += (sender, e) => e.Value = ((TViewUserDatabase.TViewUserEntry)e.ListItem).userID;
                 TViewUserList users = TViewServerCommHandler.Instance.SendRecieve(new TViewGetAllUsers { SessionId = TViewSessionParameters.Instance.SessionId }) as TViewUserList;
                 if (users != null)
+                {
                     userList.Items.AddRange(users.allUsers.ToArray<object>());
+                }
             }
             if (command != UserCommand.DELETEUSER)
             {
@@ -43,10 +49,14 @@ namespace TViewClient
         {
             long session = TViewSessionParameters.Instance.SessionId;
             if (command == UserCommand.ADDUSER)
+            {
                 return new TViewAddUser { SessionId = session, UserID = userIdBox.Text, Password = passwordBox.Text };
+            }
             string uniqueID = ((TViewUserDatabase.TViewUserEntry)userList.SelectedItem).uniqueID;
             if (command == UserCommand.EDITUSER)
+            {
                 return new TViewEditUser { SessionId = session, uniqueID = uniqueID, Password = passwordBox.Text };
+            }
             return new TViewDeleteUser { SessionId = session, uniqueID = uniqueID };
         }
 
@@ -59,13 +69,21 @@ namespace TViewClient
             }
             TViewServerResponse response = TViewServerCommHandler.Instance.SendRecieve(Request());
             if (response is TViewAddUserSuccessful || response is TViewUpdateSuccessful)
+            {
                 DialogResult = DialogResult.OK;
+            }
             else if (response is TViewAddUserUnsuccessful)
+            {
                 MessageBox.Show("The user ID is empty or exists already.", Text);
+            }
             else if (response is TViewUpdateUnsuccessful)
+            {
                 MessageBox.Show(((TViewUpdateUnsuccessful)response).errorReason, Text);
+            }
             else
+            {
                 DialogResult = DialogResult.Abort;
+            }
         }
     }
 }

@@ -11,6 +11,7 @@ using ClosedXML.Excel;
 using TViewClient;
 using TViewService;
 using Xunit;
+using MainWindow = TViewClient.TViewClient;
 
 namespace TViewService.Tests
 {
@@ -36,6 +37,201 @@ namespace TViewService.Tests
             }
             long session = TViewSessionParameters.Instance.SessionId;
             Assert.IsType<TViewUserList>(TViewServerCommHandler.Instance.SendRecieve(new TViewGetAllUsers { SessionId = session }));
+        }
+
+        private Exception dialogFailure;
+
+        /// <summary>
+        /// Answers the dialogs that the client opens next, in turn, from a timer of the message loop; an answer
+        /// that fails closes its dialog and fails the Choose that opened it.
+        /// </summary>
+        private void AnswerDialogs(params Action<Form>[] answers)
+        {
+            Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
+            HashSet<Form> answered = new HashSet<Form>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !answered.Contains(f));
+                if (dialog == null)
+                {
+                    return;
+                }
+                answered.Add(dialog);
+                Action<Form> answer = queue.Dequeue();
+                if (queue.Count == 0)
+                {
+                    timer.Dispose();
+                }
+                dialog.BeginInvoke((Action)(() =>
+                {
+                    try
+                    {
+                        answer(dialog);
+                    }
+                    catch (Exception ex)
+                    {
+                        dialogFailure = ex;
+                        dialog.Close();
+                    }
+                }));
+            };
+            timer.Start();
+        }
+
+        private static void PressOk(Form dialog)
+        {
+            ((Button)dialog.AcceptButton).PerformClick();
+        }
+
+        private static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        private static ToolStripMenuItem Menu(Form main, string menu, string item)
+        {
+            return main.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(m => m.Text == menu)
+                .DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text.Replace("&", "") == item);
+        }
+
+        private void Choose(Form main, string menu, string item)
+        {
+            Menu(main, menu, item).PerformClick();
+            Assert.Null(dialogFailure);
+        }
+
+        /// <summary>The main window, logged on through the prompt that it opens.</summary>
+        private MainWindow LoggedOnMainWindow()
+        {
+            AnswerDialogs(logon =>
+            {
+                TextBox[] boxes = logon.Controls.OfType<TextBox>().ToArray();
+                boxes[0].Text = "admin";
+                boxes[1].Text = "admin";
+                PressOk(logon);
+            });
+            MainWindow main = new MainWindow();
+            main.Show();
+            return main;
+        }
+
+        [Fact]
+        public void LogoffFromTheMainWindowEndsTheSession()
+        {
+            using (MainWindow main = LoggedOnMainWindow())
+            {
+                long session = TViewSessionParameters.Instance.SessionId;
+                Assert.True(main.MainMenuStrip.Items.Cast<ToolStripItem>().Single(m => m.Text == "Chart").Enabled);
+                Choose(main, "Application", "Logoff");
+                Assert.IsType<TViewSessionExpired>(service.Send(new TViewGetAllUsers { SessionId = session }));
+                Assert.False(main.MainMenuStrip.Items.Cast<ToolStripItem>().Single(m => m.Text == "Chart").Enabled);
+            }
+        }
+
+        [Fact]
+        public void CloseChartAndCloseAllCloseReadingsAndHistoricalCharts()
+        {
+            service.RegisterDevice();
+            Action<Form> pickDevice = list =>
+            {
+                ListBox devices = list.Controls.OfType<ListBox>().Single();
+                devices.SelectedItem = devices.Items.Cast<string>().Single(d => d.Contains(service.Device.Serial));
+                PressOk(list);
+            };
+            Func<Form[]> charts = () => Application.OpenForms.Cast<Form>().Where(f => f is TViewCurrentReading || f is TViewHistoricalReading).ToArray();
+            using (MainWindow main = LoggedOnMainWindow())
+            {
+                AnswerDialogs(pickDevice);
+                Choose(main, "Chart", "Current Readings");
+                AnswerDialogs(pickDevice, PressOk);
+                Choose(main, "Chart", "Historical Readings");
+                AnswerDialogs(pickDevice);
+                Choose(main, "Chart", "Current Readings");
+                ToolStripMenuItem closeChart = Menu(main, "Chart", "Close Chart");
+                Assert.Equal(3, charts().Length);
+                Assert.Equal(3, closeChart.DropDownItems.Count);
+
+                Form first = (Form)closeChart.DropDownItems[0].Tag;
+                closeChart.DropDownItems[0].PerformClick();
+                PumpUntil(() => !charts().Contains(first));
+                Assert.Equal(2, closeChart.DropDownItems.Count);
+
+                Choose(main, "Chart", "Close All");
+                PumpUntil(() => charts().Length == 0);
+                Assert.Equal(0, closeChart.DropDownItems.Count);
+                Assert.True(main.Visible);
+            }
+        }
+
+        [Fact]
+        public void UserFormsAddListEditAndRemoveUsers()
+        {
+            string[] listed = null;
+            Action<Form, string> chooseClerk = (form, password) =>
+            {
+                ComboBox users = form.Controls.OfType<ComboBox>().Single();
+                listed = users.Items.Cast<object>().Select(users.GetItemText).ToArray();
+                users.SelectedIndex = Array.IndexOf(listed, listed.Single(user => user == "clerk"));
+                if (password != null)
+                {
+                    form.Controls.OfType<TextBox>().Single().Text = password;
+                }
+                PressOk(form);
+            };
+            using (MainWindow main = LoggedOnMainWindow())
+            {
+                AnswerDialogs(add =>
+                {
+                    listed = add.Controls.OfType<ComboBox>().Select(c => c.Text).ToArray();
+                    TextBox[] boxes = add.Controls.OfType<TextBox>().ToArray();
+                    boxes[0].Text = "clerk";
+                    boxes[1].Text = "one";
+                    PressOk(add);
+                });
+                Choose(main, "Admin", "Add User");
+                Assert.Empty(listed);
+                Assert.NotEqual(0, service.Logon("clerk", "one"));
+
+                AnswerDialogs(edit => chooseClerk(edit, "two"));
+                Choose(main, "Admin", "Edit User");
+                Assert.Contains("admin", listed);
+                Assert.NotEqual(0, service.Logon("clerk", "two"));
+
+                AnswerDialogs(remove => chooseClerk(remove, null));
+                Choose(main, "Admin", "Remove User");
+                Assert.Contains("clerk", listed);
+                Assert.Equal(0, service.Logon("clerk", "two"));
+            }
+        }
+
+        [Fact]
+        public void AddTV2ConnectsFillsInTheSensorsAndRegistersUnderTheTypedNames()
+        {
+            int port = ServiceFixture.FreePort();
+            new TV2Device.TV2Device(port, 5, 10) { Serial = "TV2000444" }.Start();
+            string[] sensors = null;
+            using (MainWindow main = LoggedOnMainWindow())
+            {
+                AnswerDialogs(registration =>
+                {
+                    Find<TextBox>(registration, "ipAddressTextBox").Text = "127.0.0.1";
+                    Find<TextBox>(registration, "ipPortTextBox").Text = port.ToString();
+                    Find<Button>(registration, "connectButton").PerformClick();
+                    // the device's serial and a name box for each port that holds a sensor (their names are the default, "")
+                    sensors = new[] { Find<Label>(registration, "serialNumberLabel").Text }.Concat(Enumerable.Range(1, 4)
+                        .Select(p => Find<TextBox>(registration, "port" + p + "SensorName")).Where(box => box.Visible).Select(box => box.Name)).ToArray();
+                    Find<TextBox>(registration, "deviceName").Text = "Cold Store";
+                    Find<TextBox>(registration, "port1SensorName").Text = "Freezer 1";
+                    Find<Button>(registration, "okButton").PerformClick();
+                }, registered => registered.Close());
+                Choose(main, "Devices", "Add TV2");
+            }
+            Assert.Equal(new[] { "TV2000444", "port1SensorName", "port2SensorName" }, sensors);
+            long session = service.Logon();
+            TViewDBDeviceInfo device = ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000444" })).Info;
+            Assert.Equal("Cold Store", device.Location);
+            Assert.Equal("Freezer 1", device.Sensors.Single(s => s.PortNumber == 1).SensorName);
         }
 
         [Fact]
