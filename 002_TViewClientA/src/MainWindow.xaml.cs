@@ -322,6 +322,7 @@ namespace TViewClient_A
             TV2Chart chart = new TV2Chart();
             SensorDataViewModel model = new SensorDataViewModel();
             string n = exportItem.SensorName;
+            model.sensorInfo = exportItem;
             model.PopulateDataFromList(exportItem.samples, exportItem.typeList, sensorList);
             chart.DataContext = model;
             chart.Title = n + " " + exportItem.startTime.ToShortDateString() + " to " + exportItem.endTime.ToShortDateString();

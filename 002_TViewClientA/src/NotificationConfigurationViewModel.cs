@@ -48,6 +48,8 @@ namespace TViewClient_A
                 new TViewGetDeviceNotification { deviceSerial = device.SerialNumber }) as TViewDeviceNotificationsResponse;
             deviceNotifications = response?.Notifications ?? new TViewTV2DeviceNotification { serialNumber = device.SerialNumber };
             Initialize();
+            // the grid shows the new device's contact
+            NotifyPropertyChanged("Settings");
         }
 
         public void Initialize()

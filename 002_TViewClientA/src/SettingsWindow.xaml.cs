@@ -44,6 +44,12 @@ namespace TViewClient_A
                 MessageBox.Show("The e-mail settings were not saved by the TView server.");
             this.Close();
         }
+
+        // MainWindow shows this window with Show(), where IsCancel alone does not close it.
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ namespace TViewClient_A
     class SettingsWindowDataFactory : TypeDescriptorFactory
     {
         /// <summary>
-        /// Exactly these six properties are listed, in this order, and nothing else on
+        /// Exactly these seven properties are listed, in this order, and nothing else on
         /// SettingsProperties is shown. Each name must match the property name exactly, including
         /// the lower-case credential and smtp names. The collection indexer returns null for a name
         /// with no match.
@@ -46,6 +46,8 @@ namespace TViewClient_A
             property = new CustomPropertyModel(dataObj, propertyDescriptorCollection["smtpClient"]);
             finalizedModels.Add(property);
             property = new CustomPropertyModel(dataObj, propertyDescriptorCollection["smtpPort"]);
+            finalizedModels.Add(property);
+            property = new CustomPropertyModel(dataObj, propertyDescriptorCollection["ChannelViewInF"]);
             finalizedModels.Add(property);
             return finalizedModels;
         }

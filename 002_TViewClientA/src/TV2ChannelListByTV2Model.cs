@@ -1,4 +1,6 @@
+using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using TViewService;
@@ -59,6 +61,12 @@ namespace TViewClient_A
         public TV2ChannelListByTV2Model()
         {
             _channelList = new ObservableCollection<TV2ChannelViewItem>();
+        }
+
+        /// <summary>The device and a line for each of its channels, for the views that list devices without a template.</summary>
+        public override string ToString()
+        {
+            return Device.Location + " : " + Device.SerialNumber + string.Concat(ChannelList.Select(channel => Environment.NewLine + "    " + channel));
         }
 
         private void NotifyPropertyChanged([CallerMemberName] string propertyName = "")

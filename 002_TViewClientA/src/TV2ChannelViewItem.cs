@@ -175,6 +175,12 @@ namespace TViewClient_A
                 data1.Add(0);
             }
         }
+
+        /// <summary>The text of the views that list channels without a template.</summary>
+        public override string ToString()
+        {
+            return deviceSensorName + " " + ChannelType + ": " + LastReading;
+        }
         public event PropertyChangedEventHandler PropertyChanged;
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
         {

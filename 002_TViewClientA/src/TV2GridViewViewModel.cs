@@ -142,9 +142,9 @@ namespace TViewClient_A
                     newDeviceList.Add(newVisibleDevice);
                 }
                 // The whole list is swapped in one assignment, so listeners see one DeviceList
-                // change. CurrentChannelList still holds the earlier wrappers until
-                // SwitchCurrentDevice runs again.
+                // change. The current device's channels then show the new readings.
                 DeviceList = newDeviceList;
+                SwitchCurrentDevice(currentDevice);
             }
 
         }

@@ -363,7 +363,8 @@ namespace TViewClient_A
                 AvailMonths = months,
                 device = deviceInfo.Info
             };
-            // Preselects the oldest month.
+            // Preselects the oldest month, once the combo holds the months.
+            rdw.MonthComboBox.ItemsSource = months;
             rdw.MonthComboBox.SelectedIndex = 0;
             rdw.Show();
         }

@@ -38,12 +38,6 @@ namespace TViewClient_A
             IAsyncResult result = socket.BeginConnect(TViewConfigurationSys.Instance.parameters.ServerIPAddress, TViewConfigurationSys.Instance.parameters.ServerIPPort, null, null);
             request.SessionId = TViewSessionParameters.Instance.SessionId;
             byte[] sendBuffer = TViewClientRequest.Serialize(request);
-            byte[] buffer = new byte[20048576];
-             buffer = new byte[2048576];
-            int bufSize = 0;
-            int readCount = 0;
-            int segmentCount = 0;
-            int socketAvail = 0;
             lock (_Locker)
             {
                 try
@@ -58,23 +52,10 @@ namespace TViewClient_A
                         networkStream.Write(sendBuffer, 0, sendBuffer.Length);
 
                         socket.ReceiveBufferSize = 2048576;
-                         do
-                         {
-                             
-                              
-                              socketAvail = socket.Available;
-                              bufSize = socket.Available < 1 ? 1 : socket.Available;
-                              segmentCount = networkStream.Read(buffer, readCount, bufSize);
-                              readCount += segmentCount;
-                              System.Threading.Thread.Sleep(200);
-                              
-                         }
-                         while (networkStream.DataAvailable);
-
-                       
-
-                        byte[] byteResult = new byte[readCount];
-                        System.Array.Copy(buffer, byteResult, byteResult.Length);
+                        // Reads until the service closes the connection after its reply.
+                        System.IO.MemoryStream reply = new System.IO.MemoryStream();
+                        networkStream.CopyTo(reply);
+                        byte[] byteResult = reply.ToArray();
                         socket.EndConnect(result);
                         socket.Close();
                         response = TViewServerResponse.Deserialize(byteResult);
@@ -125,13 +106,7 @@ namespace TViewClient_A
             IAsyncResult result = socket.BeginConnect(TViewConfigurationSys.Instance.parameters.ServerIPAddress, TViewConfigurationSys.Instance.parameters.ServerIPPort, null, null);
             request.SessionId = TViewSessionParameters.Instance.SessionId;
             byte[] sendBuffer = TViewClientRequest.Serialize(request);
-             byte[] buffer = new byte[20048576];
-            buffer = new byte[20048576];
-            int bufSize = 0;
-            int readCount = 0;
-            int segmentCount = 0;
             bool success = false;
-            int socketAvail = 0;
             await Task.Run(() =>
             {
                 lock (_Locker)
@@ -146,19 +121,10 @@ namespace TViewClient_A
                             networkStream.Write(sendBuffer, 0, sendBuffer.Length);
 
                             socket.ReceiveBufferSize = 2048576;
-                            do
-                            {
-                                socketAvail = socket.Available;
-                                bufSize = socket.Available < 1 ? 1 : socket.Available;
-                                segmentCount = networkStream.Read(buffer, readCount, bufSize);
-                                readCount += segmentCount;
-                                System.Threading.Thread.Sleep(200);
-                            }
-                            while (networkStream.DataAvailable);
-
-
-                            byte[] byteResult = new byte[readCount];
-                            System.Array.Copy(buffer, byteResult, byteResult.Length);
+                            // Reads until the service closes the connection after its reply.
+                            System.IO.MemoryStream reply = new System.IO.MemoryStream();
+                            networkStream.CopyTo(reply);
+                            byte[] byteResult = reply.ToArray();
                             socket.EndConnect(result);
                             socket.Close();
                             response = TViewServerResponse.Deserialize(byteResult);
