@@ -88,7 +88,11 @@ namespace TViewService
             lock (fileLock)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-                File.AppendAllText(path, line + Environment.NewLine);
+                // readers of the month file share it for writing; so does the writer (Mono keeps the first opener's sharing)
+                using (StreamWriter writer = new StreamWriter(new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
+                {
+                    writer.WriteLine(line);
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace TViewService
@@ -48,7 +49,7 @@ namespace TViewService
                 targetFile = filePath + "/" + month.ToString("MMM-yyyy") + " log.txt";
             }
 
-            string[] lines = System.IO.File.ReadAllLines(targetFile);
+            string[] lines = ReadMonthFile(targetFile);
             TViewSample tempSample = new TViewSample();
             tempSample.TViewTimeStamp = startTime;
             List<TViewSample> outList = new List<TViewSample>();
@@ -86,7 +87,7 @@ namespace TViewService
                         targetFile = filePath + "/" + fileUpdate.ToString("MMM-yyyy") + " log.txt";
                         try
                         {
-                            lines = System.IO.File.ReadAllLines(targetFile);
+                            lines = ReadMonthFile(targetFile);
                         }
                         catch(Exception)
                         {
@@ -102,6 +103,13 @@ namespace TViewService
             TViewRequestDataResponse actualResponse = new TViewRequestDataResponse();
             actualResponse.samples = outList;
             return actualResponse;
+        }
+
+        // the download appends to the month file meanwhile: read it without refusing that writer
+        private static string[] ReadMonthFile(string file)
+        {
+            using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return reader.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         private static bool IsInsideFolder(string baseFolder, string path)

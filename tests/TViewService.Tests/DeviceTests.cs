@@ -22,6 +22,15 @@ namespace TViewService.Tests
             return Path.Combine(service.DataFolder, "Downloads", "TV2" + service.Device.Serial, "Sensor" + sensorSerial);
         }
 
+        /// <summary>A month file's lines, read while the service may append to it.</summary>
+        private static string[] MonthLines(string file)
+        {
+            using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return reader.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+        }
+
         [Fact]
         public void NewAddressAnswersTheDeviceInfo()
         {
@@ -108,7 +117,7 @@ namespace TViewService.Tests
             // a sample every 10 minutes, stored since two days before this month
             service.RegisterNewDevice(session, "TV2000888", 600, (int)(DateTime.Now - thisMonth.AddDays(-2)).TotalMinutes);
             Func<DateTime, string> file = month => Path.Combine(service.DataFolder, "Downloads", "TV2TV2000888", "Sensor00B5678", month.ToString("MMM-yyyy") + " log.txt");
-            Func<DateTime, string[]> lines = month => { try { return File.ReadAllLines(file(month)); } catch (IOException) { return new string[0]; } };
+            Func<DateTime, string[]> lines = month => { try { return MonthLines(file(month)); } catch (IOException) { return new string[0]; } };
             Func<TViewDBDeviceInfo> device = () => ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000888" })).Info;
             ServiceFixture.WaitFor(() => lines(thisMonth).Length >= (DateTime.Now - thisMonth).TotalMinutes / 10 - 4);
 
@@ -119,8 +128,27 @@ namespace TViewService.Tests
             // the regular download goes on meanwhile (a pass every 3 s)
             Thread.Sleep(7000);
             Assert.InRange(lines(lastMonth).Length, 2 * 144 - 1, 2 * 144 + 1);
-            foreach (DateTime month in new[] { lastMonth, thisMonth })
-                Assert.Equal(lines(month).Length, lines(month).Distinct().Count());
+            foreach (string[] monthLines in new[] { lastMonth, thisMonth }.Select(lines))
+                Assert.Equal(monthLines.Length, monthLines.Distinct().Count());
+        }
+
+        [Fact]
+        public void DataRequestsDuringAFastDownloadLeaveEachSampleOnce()
+        {
+            long session = service.Logon();
+            DateTime thisMonth = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
+            service.RegisterNewDevice(session, "TV2000099", 60, 30000);
+            // a client's charts ask for this month's readings twice a second until the fast download ends
+            ServiceFixture.WaitFor(() =>
+            {
+                service.Send(new TViewRequestData { SessionId = session, deviceSerial = "TV2000099", sensorSerial = "00A1234", startTime = thisMonth, endTime = DateTime.Now });
+                return service.Send(new TViewGetFastDownloadStatus { SessionId = session, SerialNumber = "TV2000099" }) is TViewIPRegistered;
+            });
+            foreach (string file in Directory.GetFiles(Path.Combine(service.DataFolder, "Downloads", "TV2TV2000099"), "*.txt", SearchOption.AllDirectories))
+            {
+                string[] lines = MonthLines(file);
+                Assert.Equal(lines.Length, lines.Distinct().Count());
+            }
         }
 
         [Fact]
