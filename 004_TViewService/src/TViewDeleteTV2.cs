@@ -48,9 +48,9 @@ namespace TViewService
                 response = true;
                 LogService.Instance.LogEvent(0L, "Device removed: {0}", deviceSerial);
             }
-            catch
+            catch (Exception ex)
             {
-
+                LogService.Instance.LogEvent(0L, "Device {0} not removed: {1}", deviceSerial, ex.Message);
             }
 
             TViewDeviceRemoved resp = new TViewDeviceRemoved();

@@ -230,9 +230,9 @@ namespace TViewService
                             if (_currentReadings.Readings[port, ch].Length > 0)
                             {
                                 // Drops the final character, a unit suffix, before parsing, so
-                                // "23.5C" parses as 23.5. Parsing uses the current culture's
-                                // number format.
-                                channel.LastReading = Convert.ToDouble(_currentReadings.Readings[port, ch].Substring(0, _currentReadings.Readings[port, ch].Length - 1));
+                                // "23.5C" parses as 23.5. The device writes a decimal point,
+                                // whatever the machine's culture.
+                                channel.LastReading = Convert.ToDouble(_currentReadings.Readings[port, ch].Substring(0, _currentReadings.Readings[port, ch].Length - 1), System.Globalization.CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -264,8 +264,8 @@ namespace TViewService
                                 // Min and max measurements are only present in the newer
                                 // current-info reply, which is chosen by the same firmware test as
                                 // the request.
-                                channel.MinMeasurement = Convert.ToDouble(_currentReadings.Min[port, ch].Substring(0, _currentReadings.Min[port, ch].Length - 1));
-                                channel.MaxMeasurement = Convert.ToDouble(_currentReadings.Max[port, ch].Substring(0, _currentReadings.Max[port, ch].Length - 1));
+                                channel.MinMeasurement = Convert.ToDouble(_currentReadings.Min[port, ch].Substring(0, _currentReadings.Min[port, ch].Length - 1), System.Globalization.CultureInfo.InvariantCulture);
+                                channel.MaxMeasurement = Convert.ToDouble(_currentReadings.Max[port, ch].Substring(0, _currentReadings.Max[port, ch].Length - 1), System.Globalization.CultureInfo.InvariantCulture);
                             }
                             
 
@@ -1017,9 +1017,10 @@ namespace TViewService
                                 
                             }
 
-                            //sample calcs
-                            TimeSpan totalTime = stops[sensor.SerialNumber].Subtract(startTime);
-                            TimeSpan timeDone = realStarts[sensor.SerialNumber].Subtract(startTime);
+                            //sample calcs, from the sensor's own first sample of the range, so that
+                            // both counts fall on its sample grid
+                            TimeSpan totalTime = stops[sensor.SerialNumber].Subtract(refreshStarts[sensor.SerialNumber]);
+                            TimeSpan timeDone = realStarts[sensor.SerialNumber].Subtract(refreshStarts[sensor.SerialNumber]);
 
                             // Progress is the sum, over all sensors, of samples done against
                             // samples in the range. The loop ends once they are reached.

@@ -83,8 +83,9 @@ namespace TViewService
                         break;
                     else
                     {
-                        DateTime fileUpdate = tempSample.TViewTimeStamp.AddMonths(1);
-                        targetFile = filePath + "/" + fileUpdate.ToString("MMM-yyyy") + " log.txt";
+                        // the month after the file just read, even when that file held no sample
+                        month = month.AddMonths(1);
+                        targetFile = filePath + "/" + month.ToString("MMM-yyyy") + " log.txt";
                         try
                         {
                             lines = ReadMonthFile(targetFile);

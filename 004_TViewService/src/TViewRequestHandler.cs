@@ -9,12 +9,10 @@ namespace TViewService
     public class TViewRequestHandler
     {
         readonly TcpListener server;
-        readonly byte[] buffer;
         
 
         public TViewRequestHandler()
         {
-            buffer = new byte[10048576];
             try
             {
                 int port = TViewServerConfigurationSys.Instance.ServerIPPort;
@@ -32,6 +30,7 @@ namespace TViewService
             {
                 LogService.Instance.LogEvent(0, "Exception instantiating Request Handler");
                 LogService.Instance.LogEvent(0, ex.ToString());
+                throw;
             }
 
         }
@@ -49,9 +48,8 @@ namespace TViewService
                         IPAddress remoteAddress = ((IPEndPoint)client.Client.RemoteEndPoint).Address;
                         string remoteAddressStr = remoteAddress.ToString();
                         NetworkStream stream = client.GetStream();
-                        stream.Read(buffer, 0, buffer.Length);
-
-                        byte[] serverResponse = ProcessRequest(buffer);
+                        // a request may come in several segments: it is read as far as it goes
+                        byte[] serverResponse = ProcessRequest(stream);
 
                         stream.Write(serverResponse, 0, serverResponse.Length);
                         }
@@ -74,7 +72,7 @@ namespace TViewService
             }
         }
 
-        private byte[] ProcessRequest(byte[] request)
+        private byte[] ProcessRequest(System.IO.Stream request)
         {
             TViewServerResponse response = null;
             

@@ -24,7 +24,7 @@ namespace TViewService
             }
             else
             {
-                return this.TViewTimeStamp.ToString() + "," + this.Channel.ToString() + "," + String.Format("{0:0.00}", this.Sample);
+                return this.TViewTimeStamp.ToString() + "," + this.Channel.ToString() + "," + String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", this.Sample);
             }
         }
 
@@ -48,7 +48,7 @@ namespace TViewService
                 }
                 else { 
                     sample.Channel = Convert.ToInt32(splitString[1]);
-                    sample.Sample = Convert.ToDouble(splitString[2]);
+                    sample.Sample = Convert.ToDouble(splitString[2], System.Globalization.CultureInfo.InvariantCulture);
                 }
             } catch(Exception e)
             {

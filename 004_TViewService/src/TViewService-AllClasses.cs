@@ -309,15 +309,12 @@ namespace TViewService
             return ms.ToArray();
         }
 
-        // deserializes the incoming message
-        public static TViewClientRequest Deserialize(byte[] byteArray)
+        // deserializes the incoming message, reading the stream as far as the message goes
+        public static TViewClientRequest Deserialize(Stream stream)
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new RequestTypeBinder();
-            MemoryStream ms = new MemoryStream();
-            ms.Write(byteArray, 0, byteArray.Length);
-            ms.Seek(0, SeekOrigin.Begin);
-            return (TViewClientRequest)bf.Deserialize(ms);
+            return (TViewClientRequest)bf.Deserialize(stream);
         }
 
         // only lets the program's own types and plain data types be created from incoming messages
@@ -516,7 +513,7 @@ namespace TViewService
                             if (current.Readings[portIndex, channelIndex].Length > 0)
                             {
                                 chan.LastReading = Convert.ToDouble(current.Readings[portIndex, channelIndex].
-                                                                    Substring(0, current.Readings[portIndex, channelIndex].Length - 1));
+                                                                    Substring(0, current.Readings[portIndex, channelIndex].Length - 1), System.Globalization.CultureInfo.InvariantCulture);
                             }
                             else {
                                 chan.LastReading = double.NegativeInfinity;

@@ -145,7 +145,7 @@ namespace TViewService
                     // code stays unsigned.
                     MaxCode = -(1 << Bits) + MaxCode;
                 }
-                MaxRange = Convert.ToDouble(pieces[1]);
+                MaxRange = Convert.ToDouble(pieces[1], System.Globalization.CultureInfo.InvariantCulture);
                 reason = null;
             }
             if (reason != null)
@@ -167,7 +167,7 @@ namespace TViewService
                     // becomes 2048 - 4096 = -2048.
                     MinCode = -(1 << Bits) + MinCode;
                 }
-                MinRange = Convert.ToDouble(pieces[1]);
+                MinRange = Convert.ToDouble(pieces[1], System.Globalization.CultureInfo.InvariantCulture);
                 reason = null;
             }
             if (reason != null)

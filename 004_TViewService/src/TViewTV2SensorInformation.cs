@@ -266,8 +266,7 @@ namespace TViewService
             string strErr = "Expected: Stored every <num> seconds\nFound: " + tokenLine;
             string[] strs = tokenLine.Split(' ');
 
-            // Unlike the other setters, a four-token line with the wrong words returns without
-            // setting StorePeriod and without throwing; only a wrong token count throws.
+            // A wrong token count or wrong words throw, as in the other setters.
             if (strs.Length == 4)
             {
                 if (strs[0] == "Stored" && strs[1] == "every" && strs[3] == "seconds")
@@ -277,8 +276,7 @@ namespace TViewService
                     return;
                 }
             }
-            else
-                throw new System.Exception(strErr);
+            throw new System.Exception(strErr);
 
 
         }
@@ -397,10 +395,9 @@ namespace TViewService
             {
 
                 SensorName = "";
-                // strs[1] is read without checking the length; a one-word name other than
-                // "Default" is short-circuited, but the line "Default" alone throws
-                // IndexOutOfRangeException.
-                if (strs[0] == "Default" && strs[1] == "name")
+                // Only the two words "Default name" mean the default; a sensor named "Default" keeps
+                // its name.
+                if (strs[0] == "Default" && strs.Length > 1 && strs[1] == "name")
                 {
                     // An empty SensorName tells callers to fall back to the default name.
                     SensorName = "";// means we will use the default name

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -38,6 +39,8 @@ namespace TViewService.Tests
             int port = ServiceFixture.FreePort();
             TV2Device.TV2Device device = new TV2Device.TV2Device(port) { Serial = "TV2000555" };
             device.Start();
+            // a sensor may be named "Default", which is not the default name
+            TViewTV2CommHandler.Instance.SendRecieve("127.0.0.1:" + port, TViewTV2CommHandler.Instance.BuildHTTPRequest(TViewTV2CommHandler.Instance.BuildRenameSensorRequest(2, "Default")));
             TViewDBDeviceInfo info = Assert.IsType<TViewDeviceInfo>(service.Send(new TViewAddNewTV2IP(session, "127.0.0.1", (uint)port))).Info;
             device.Stop();
             Assert.Equal("TV2000555", info.SerialNumber);
@@ -46,6 +49,7 @@ namespace TViewService.Tests
             TViewDBChannelInfo temperature = info.Sensors[0].Channels[0];
             Assert.Equal(TViewDeviceChannelType.TEMPERATURE, temperature.ChannelType);
             Assert.Equal(TViewDeviceChannelType.PRESSURE, info.Sensors[1].Channels[0].ChannelType);
+            Assert.Equal("Default", info.Sensors[1].SensorName);
             Assert.InRange(temperature.LastReading, 18, 24);
             Assert.Equal(60, temperature.MaxAlarm);
             Assert.Equal(327.67, temperature.RangeMax);
@@ -98,6 +102,49 @@ namespace TViewService.Tests
         }
 
         [Fact]
+        public void ACommaDecimalCultureReadsTheDevicesDecimalPoints()
+        {
+            long session = service.Logon();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                // the download thread of a device registered now runs under that culture too
+                service.RegisterNewDevice(session, "TV2000321");
+                ServiceFixture.WaitFor(() => ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000321" }))
+                    .Info.Sensors[0].Channels[0].LastReading != 0);
+                Assert.InRange(((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000321" }))
+                    .Info.Sensors[0].Channels[0].LastReading, 18, 24);
+                TViewTV2DeviceDetail detail = new TViewTV2DeviceDetail(new TViewTV2Tokenizer(TViewTV2CommHandler.Instance.SendRecieve("127.0.0.1:" + service.DevicePort,
+                    TViewTV2CommHandler.Instance.BuildHTTPRequest(TViewTV2CommHandler.Instance.BuildSensorInfoRequest()))).Lines);
+                Assert.Equal(327.67, detail.Sensors.First().ChannelInfo[0].MaxRange);
+                Assert.Equal(21.5, TViewSample.FromString(new TViewSample { TViewTimeStamp = DateTime.Now, Sample = 21.5 }.ToString()).Sample);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
+        }
+
+        [Fact]
+        public void DataRequestsGoOnPastAMonthFileWithNoSample()
+        {
+            long session = service.Logon();
+            DateTime thisMonth = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
+            string folder = Path.Combine(service.DataFolder, "Downloads", "TV2TV2000404", "Sensor00C0404");
+            Directory.CreateDirectory(folder);
+            Func<DateTime, string> file = month => Path.Combine(folder, month.ToString("MMM-yyyy") + " log.txt");
+            File.WriteAllText(file(thisMonth), new TViewSample { TViewTimeStamp = thisMonth.AddDays(1), Sample = 20.5 } + "\n");
+            File.WriteAllText(file(thisMonth.AddMonths(1)), "");
+            File.WriteAllText(file(thisMonth.AddMonths(2)), new TViewSample { TViewTimeStamp = thisMonth.AddMonths(2).AddDays(1), Sample = 21.5 } + "\n");
+            var request = System.Threading.Tasks.Task.Run(() => service.Send(new TViewRequestData { SessionId = session, deviceSerial = "TV2000404",
+                sensorSerial = "00C0404", startTime = thisMonth, endTime = thisMonth.AddMonths(3) }));
+            Assert.True(request.Wait(20000), "no reply");
+            Assert.Equal(new[] { 20.5, 21.5 }, ((TViewRequestDataResponse)request.Result).samples.Select(s => s.Sample));
+        }
+
+        [Fact]
         public void FastDownloadStatusOfKnownAndUnknownSerial()
         {
             long session = service.Logon();
@@ -121,15 +168,19 @@ namespace TViewService.Tests
             Func<TViewDBDeviceInfo> device = () => ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000888" })).Info;
             ServiceFixture.WaitFor(() => lines(thisMonth).Length >= (DateTime.Now - thisMonth).TotalMinutes / 10 - 4);
 
-            DateTime sent = DateTime.Now;
-            Thread.Sleep(1100);
-            Assert.IsType<TViewFastDownload>(service.Send(new TViewRefreshData { SessionId = session, device = device(), startTime = lastMonth, endTime = thisMonth }));
-            ServiceFixture.WaitFor(() => File.GetLastWriteTime(file(lastMonth)) > sent && !device().ActiveDownload);
-            // the regular download goes on meanwhile (a pass every 3 s)
-            Thread.Sleep(7000);
-            Assert.InRange(lines(lastMonth).Length, 2 * 144 - 1, 2 * 144 + 1);
-            foreach (string[] monthLines in new[] { lastMonth, thisMonth }.Select(lines))
-                Assert.Equal(monthLines.Length, monthLines.Distinct().Count());
+            // the whole month, as the client asks, and a start off the sensor's sample grid
+            foreach (DateTime start in new[] { lastMonth, lastMonth.AddSeconds(30) })
+            {
+                DateTime sent = DateTime.Now;
+                Thread.Sleep(1100);
+                Assert.IsType<TViewFastDownload>(service.Send(new TViewRefreshData { SessionId = session, device = device(), startTime = start, endTime = thisMonth }));
+                ServiceFixture.WaitFor(() => File.GetLastWriteTime(file(lastMonth)) > sent && !device().ActiveDownload);
+                // the regular download goes on meanwhile (a pass every 3 s)
+                Thread.Sleep(7000);
+                Assert.InRange(lines(lastMonth).Length, 2 * 144 - 1, 2 * 144 + 1);
+                foreach (string[] monthLines in new[] { lastMonth, thisMonth }.Select(lines))
+                    Assert.Equal(monthLines.Length, monthLines.Distinct().Count());
+            }
         }
 
         [Fact]

@@ -26,6 +26,23 @@ namespace TViewService.Tests
         }
 
         [Fact]
+        public void ALogonSentInTwoPiecesIsReadWhole()
+        {
+            using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient("127.0.0.1", service.Port))
+            {
+                byte[] data = TViewClientRequest.Serialize(new TViewLogonMessage { UserID = "admin", Password = "admin" });
+                client.NoDelay = true;
+                client.GetStream().Write(data, 0, data.Length / 2);
+                // longer than the service waits between looks for a new client
+                System.Threading.Thread.Sleep(1500);
+                client.GetStream().Write(data, data.Length / 2, data.Length - data.Length / 2);
+                System.IO.MemoryStream reply = new System.IO.MemoryStream();
+                client.GetStream().CopyTo(reply);
+                Assert.IsType<TViewLogonSuccessful>(TViewServerResponse.Deserialize(reply.ToArray()));
+            }
+        }
+
+        [Fact]
         public void AddEditAndDeleteUser()
         {
             long session = service.Logon();
