@@ -165,7 +165,7 @@ namespace TViewClient
             // sensorReading4c1
             // 
             this.sensorReading4c1.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.sensorReading4c1.ForeColor = System.Drawing.Color.Yellow;
+            this.sensorReading4c1.ForeColor = System.Drawing.Color.Brown;
             this.sensorReading4c1.Location = new System.Drawing.Point(298, 513);
             this.sensorReading4c1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
             this.sensorReading4c1.Name = "sensorReading4c1";

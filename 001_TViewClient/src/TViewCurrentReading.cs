@@ -173,9 +173,11 @@ namespace TViewClient
                         SerialNumber = SerialNumber
                     };
 
-                    TViewCurrentInfo currentInfo = (TViewCurrentInfo)TViewServerCommHandler.Instance.SendRecieve(request);
+                    TViewCurrentInfo currentInfo = TViewServerCommHandler.Instance.SendRecieve(request) as TViewCurrentInfo;
 
-                    ProcessCurrentReadings(currentInfo);
+                    // a failed request or another reply leaves the readings as they are until the next poll
+                    if (currentInfo != null)
+                        ProcessCurrentReadings(currentInfo);
 
                     Thread.Sleep(3000);
                 }
@@ -183,6 +185,10 @@ namespace TViewClient
             catch (ThreadAbortException)
             {
 
+            }
+            catch (Exception x) when (x is ObjectDisposedException || x is InvalidOperationException)
+            {
+                // the form was closed while a reading was being shown on it
             }
         }
 
@@ -302,8 +308,8 @@ namespace TViewClient
                                     pressH = true;
                                     pressW = false;
                                     pressDefault = false;
-                                    unit = " hPa";
                                 }
+                                unit = " hPa";
 
                                 value = Convert.ToDouble(retString.Substring(0, retString.Length - 2));
                                 if(pressW)
@@ -319,8 +325,8 @@ namespace TViewClient
                                     pressW = true;
                                     pressH = false;
                                     pressDefault = false;
-                                    unit = "\" wg";
                                 }
+                                unit = "\" wg";
 
                                 value = Convert.ToDouble(retString.Substring(0, retString.Length - 1));
                                 if(pressH)

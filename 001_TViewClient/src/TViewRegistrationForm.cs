@@ -130,8 +130,8 @@ namespace TViewClient
             }
 
             // Reverses the join in LoadDeviceInformation: "a@x;b@y" gives two entries. An empty
-            // box gives one empty entry.
-            string[] semails = alertEmail.Text.Split(';');
+            // box gives none.
+            string[] semails = alertEmail.Text.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             deviceInfo.Info.AlertEmails.Clear();
             foreach (string semail in semails)
             {

@@ -289,6 +289,16 @@ namespace TViewService.Tests
                 Assert.InRange(double.Parse(temperature[0].Text.Replace("°C", "")), 18.9, 23.1);
                 Thread polling = monitor.GetThread();
                 Assert.NotSame(Thread.CurrentThread, polling);
+                Action<int> pump = milliseconds => { DateTime until = DateTime.Now.AddMilliseconds(milliseconds); PumpUntil(() => DateTime.Now > until); };
+                // later pressure readings keep their unit too
+                Control pressure = monitor.Controls.Find("sensorReading2c1", false)[0];
+                PumpUntil(() => pressure.Text.EndsWith("\" wg"));
+                pump(3500);
+                Assert.EndsWith("\" wg", pressure.Text);
+                // a poll that the service refuses leaves the readings and the polling as they are
+                TViewSessionParameters.Instance.SessionId = 0;
+                pump(3500);
+                Assert.True(polling.IsAlive);
                 monitor.Close();
                 PumpUntil(() => !polling.IsAlive);
             }
