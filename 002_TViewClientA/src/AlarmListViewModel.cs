@@ -103,7 +103,7 @@ namespace TViewClient_A
                             portNumber = sensorAlarm.portNumber.ToString(),
                         };
 
-                        if (newItem.sensorChannel.Length == 0)
+                        if (string.IsNullOrEmpty(sensorAlarm.sensorName))
                         {
                             newItem.sensorChannel = sensorAlarm.sensorSerial;
                         }

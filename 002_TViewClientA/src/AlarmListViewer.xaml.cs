@@ -156,7 +156,7 @@ namespace TViewClient_A
                         listViewItem.portNumber = sensorAlarm.portNumber.ToString();
                         listViewItem.AlarmID = sensorAlarm.uniqueID;
                         listViewItem.NewReview = false;
-                        if (listViewItem.sensorChannel.Length == 0)
+                        if (string.IsNullOrEmpty(sensorAlarm.sensorName))
                         {
                             listViewItem.sensorChannel = sensorAlarm.sensorSerial;
                         }
@@ -250,8 +250,10 @@ namespace TViewClient_A
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                // the edits were not applied: the user is told, as for a refused reply
+                MessageBox.Show("Server error: " + ex.Message);
             }
         }
 
@@ -296,8 +298,10 @@ namespace TViewClient_A
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                // the edits were not applied: the user is told, as for a refused reply
+                MessageBox.Show("Server error: " + ex.Message);
             }
         }
 

@@ -17,9 +17,9 @@ namespace TViewClient_A
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             
-            // Position is relative to the main window. The dialog opens 100 units below the
+            // Position is the pointer's on the screen. The dialog opens 100 units below the
             // pointer so the pointer stays uncovered.
-            Point MousePosition = Mouse.GetPosition(Application.Current.MainWindow);
+            Point MousePosition = Application.Current.MainWindow.PointToScreen(Mouse.GetPosition(Application.Current.MainWindow));
             this.Top = MousePosition.Y+100;
             this.Left = MousePosition.X;
         }

@@ -27,10 +27,9 @@ namespace TViewClient_A
         DateTime lastChartPoint; //Used to keep track of last data point processed for the chart 
 
         /// <summary>
-        /// Static, so every instance shares it. Whichever instance was constructed or refreshed
-        /// last decides the device the others read.
+        /// This instance's device; a device with no sensors until the list holds its serial.
         /// </summary>
-        static TViewDBDeviceInfo staticDeviceInfo; //Last known device info
+        TViewDBDeviceInfo staticDeviceInfo = new TViewDBDeviceInfo { Sensors = new System.Collections.Generic.List<TViewDBSensorInfo>() }; //Last known device info
         private string serial; //reading's device serial
 
         private DispatcherTimer timer;
@@ -41,8 +40,7 @@ namespace TViewClient_A
         /// </summary>
         public string Location
         {
-            // Reads and writes the shared device info, which is null until some instance has found
-            // a matching device.
+            // Reads and writes this instance's device info.
             get
             {
                 return staticDeviceInfo.Location;
@@ -96,8 +94,8 @@ namespace TViewClient_A
             serial = s;
             _mWindow = mWindow;
 
-            // If no serial matches, staticDeviceInfo keeps its previous value. On first use that
-            // value is null, and InitializeData then throws.
+            // If no serial matches, staticDeviceInfo keeps its previous value, at first a device with
+            // no sensors.
             foreach (TViewDBDeviceInfo info in _mWindow.mainWidnowVM.TV2List.deviceList)
             {
                 if (info.SerialNumber.Equals(s))

@@ -322,10 +322,13 @@ namespace TViewClient_A
                             }
                         }
                     }
-                    // Only letters, digits, '.' and '_' are kept in the sheet name. Sheet names
-                    // must be unique within a workbook, so two sensors whose names reduce to the
-                    // same text cannot both be added.
+                    // Only letters, digits, '.' and '_' are kept in the sheet name, at most 28 of
+                    // them. Sheet names must be unique within a workbook, so an empty name, or one
+                    // that another sensor's reduces to, gets the port number added.
                     string sheetName = Regex.Replace(item.SensorName, "[^0-9a-zA-Z\\._]", string.Empty);
+                    sheetName = sheetName.Substring(0, Math.Min(sheetName.Length, 28));
+                    if (sheetName.Length == 0 || excelWorkbook.Worksheets.Contains(sheetName))
+                        sheetName += "P" + item.portNum;
 
                     // Sheet layout: rows 1–2 are the title, row 4 holds channel names, row 5 holds
                     // units, and samples start at row 6. Column 1 is time, column 3 the first
@@ -342,6 +345,12 @@ namespace TViewClient_A
 
                     //create a new worksheet with the sensor name and setup the columns/formats appropriately for dates and temperatures
                     var worksheet = excelWorkbook.Worksheets.Add(sheetName);
+                    // alarms at one sample's time share its alarm cell
+                    Action<string> addAlarm = text =>
+                    {
+                        IXLCell alarmCell = worksheet.Cell(insertRow, insertColumn + 4);
+                        alarmCell.Value = alarmCell.IsEmpty() ? text : alarmCell.GetString() + "; " + text;
+                    };
                     worksheet.Column(1).Width = 22;
                     worksheet.Column(1).Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Left);
                     worksheet.Column(1).Style.DateFormat.SetFormat("MM-dd-yyyy HH:mm:ss");
@@ -420,7 +429,7 @@ namespace TViewClient_A
                                 // alarms later than the last sample are not written.
                                 if (deviceAlarmsList[0].alarmTime == sample.TViewTimeStamp)
                                 {
-                                    worksheet.Cell(insertRow, insertColumn + 4).Value = deviceAlarmsList[0].ExportString();
+                                    addAlarm(deviceAlarmsList[0].ExportString());
                                     deviceAlarmsList.RemoveAt(0);
                                 }
                                 else if (deviceAlarmsList[0].alarmTime < sample.TViewTimeStamp)
@@ -439,7 +448,7 @@ namespace TViewClient_A
                             {
                                 if (sensorAlarms[0].alarmTime == sample.TViewTimeStamp)
                                 {
-                                    worksheet.Cell(insertRow, insertColumn + 4).Value = sensorAlarms[0].ExportString();
+                                    addAlarm(sensorAlarms[0].ExportString());
                                     sensorAlarms.RemoveAt(0);
                                 }
                                 else if (sensorAlarms[0].alarmTime < sample.TViewTimeStamp)
@@ -454,13 +463,13 @@ namespace TViewClient_A
                             {
                                 if (channelAlarms[0][0].alarmTime == sample.TViewTimeStamp)
                                 {
-                                    worksheet.Cell(insertRow, insertColumn + 4).Value = channelAlarms[0][0].ExportString(convertToFahrenheit);
+                                    addAlarm(channelAlarms[0][0].ExportString(convertToFahrenheit));
                                     channelAlarms[0].RemoveAt(0);
                                 }
                                 else if (channelAlarms[0][0].alarmTime < sample.TViewTimeStamp)
                                 {
                                     worksheet.Row(insertRow).InsertRowsAbove(1);
-                                    worksheet.Cell(insertRow, insertColumn + 4).Value = channelAlarms[0][0].ExportString(false);
+                                    worksheet.Cell(insertRow, insertColumn + 4).Value = channelAlarms[0][0].ExportString(convertToFahrenheit);
                                     channelAlarms[0].RemoveAt(0);
                                     insertRow++;
                                 }
@@ -469,7 +478,8 @@ namespace TViewClient_A
                             {
                                 if (channelAlarms[1][0].alarmTime == sample.TViewTimeStamp)
                                 {
-                                    worksheet.Cell(insertRow, insertColumn + 4).Value = channelAlarms[1][0].ExportString(convertToFahrenheit);
+                                    // the second channel is never a converted temperature
+                                    addAlarm(channelAlarms[1][0].ExportString(false));
                                     channelAlarms[1].RemoveAt(0);
                                 }
                                 else if (channelAlarms[1][0].alarmTime < sample.TViewTimeStamp)
@@ -499,7 +509,7 @@ namespace TViewClient_A
                             {
                                 if (channelAlarms[1][0].alarmTime == sample.TViewTimeStamp)
                                 {
-                                    worksheet.Cell(insertRow, insertColumn + 4).Value = channelAlarms[1][0].ExportString(false);
+                                    addAlarm(channelAlarms[1][0].ExportString(false));
                                     channelAlarms[1].RemoveAt(0);
                                 }
                             }
@@ -511,7 +521,7 @@ namespace TViewClient_A
             }
 
             //save excel file
-            if (filename != null && filename.Length > 0)
+            if (filename != null && filename.Length > 0 && excelWorkbook.Worksheets.Count > 0)
             {
                 // True means a file was written; false covers both a cancelled dialog and an empty
                 // export.

@@ -23,7 +23,9 @@ namespace TViewClient_A
             // The window opener must set DataContext to a DataExportViewModel, or this cast
             // throws.
             var dataExport = (DataExportViewModel)this.DataContext;
-            // SelectedValue is null until a device is picked, so ToString would throw here.
+            // SelectedValue is null until a device is picked: then nothing changes.
+            if (DeviceListCombo.SelectedValue == null)
+                return;
             dataExport.currentDevice = DeviceListCombo.SelectedValue.ToString();
             bool[] sensors=dataExport.SetupSensors();
 

@@ -23,8 +23,9 @@ namespace TViewClient_A
         {
             // SecondaryValue is read as DateTime ticks, and the cast drops any fraction. A
             // negative value, or one past DateTime.MaxValue ticks, throws
-            // ArgumentOutOfRangeException. The text is set only here, to minute precision, so
-            // seconds are lost.
+            // ArgumentOutOfRangeException. The text is worked out again at each read, since the
+            // series sets the point's values after construction; minute precision, so seconds
+            // are lost.
             SecondaryValueAsTime = new DateTime((long)Coordinate.SecondaryValue).ToString("MM-dd-yy HH:mm");
         }
 
@@ -51,7 +52,7 @@ namespace TViewClient_A
         /// </summary>
         public string SecondaryValueAsTime
         {
-            get { return this.secondaryValueAsTime; }
+            get { return this.secondaryValueAsTime = new DateTime((long)Coordinate.SecondaryValue).ToString("MM-dd-yy HH:mm"); }
             set
             {
                 this.secondaryValueAsTime = value;

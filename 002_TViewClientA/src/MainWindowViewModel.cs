@@ -320,8 +320,8 @@ namespace TViewClient_A
 
         /// <summary>
         /// This variant reuses existing device groups, matched by serial number, and channel rows,
-        /// matched by port and channel-type strings, updating their fields in place. Only newly
-        /// created objects go into the new collections, and channelsUpdated is not raised.
+        /// matched by device, port and channel-type strings, updating their fields in place. Reused
+        /// and new objects go into the new collections, and channelsUpdated is not raised.
         /// </summary>
         public void UpdateChannelListCopy(MainWindow parent)
         {
@@ -338,8 +338,8 @@ namespace TViewClient_A
                 {
                     deviceItem = new TV2ChannelListByTV2Model();
                     deviceItem.Device = device;
-                    tempList1.Add(deviceItem);
                 }
+                tempList1.Add(deviceItem);
 
                 // For each sensor in the selected TV2
                 foreach (TViewDBSensorInfo sensor in device.Sensors)
@@ -349,17 +349,16 @@ namespace TViewClient_A
                         TV2ChannelViewItem item00 = null;
                         if (ChannelList.Count > 0)
                         {
-                            // Matching uses the port number and channel type only; the device is
-                            // not part of the key.
-                            item00 = ChannelList.Where(chan => chan.portNumber == sensor.PortNumber.ToString() && chan.ChannelType == channel.ChannelType.ToString()).FirstOrDefault();
+                            // Matching uses the device, the port number and the channel type.
+                            item00 = ChannelList.Where(chan => chan.DeviceSerial == device.SerialNumber && chan.portNumber == sensor.PortNumber.ToString() && chan.ChannelType == channel.ChannelType.ToString()).FirstOrDefault();
                         }
                         
                         if (item00 == null)
                         {
                             item00 = new TV2ChannelViewItem();
-                            tempList0.Add(item00);
                             deviceItem.ChannelList.Add(item00);
                         }
+                        tempList0.Add(item00);
 
                         item00.deviceSensorName = device.Location + " : " + sensor.SensorName;
                         item00.DeviceSerial = device.SerialNumber;

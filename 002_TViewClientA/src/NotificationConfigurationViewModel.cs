@@ -135,9 +135,9 @@ namespace TViewClient_A
             var index = deviceNotifications.contactList.IndexOf(_settings);
 
             // Wraps from the last contact to the first. If the current contact is not in the list,
-            // IndexOf gives -1 and the first contact is shown. An empty list throws.
+            // IndexOf gives -1 and the first contact is shown; with no stored contact it stays.
             if (deviceNotifications.contactList.Count == index + 1)
-                Settings = deviceNotifications.contactList.First();
+                Settings = deviceNotifications.contactList.FirstOrDefault() ?? _settings;
             else
                 Settings = deviceNotifications.contactList.ElementAt(index + 1);
         }
@@ -145,10 +145,10 @@ namespace TViewClient_A
         public void PreviousContact()
         {
             var index = deviceNotifications.contactList.IndexOf(_settings);
-            // Wraps from the first contact to the last. The current contact must be in the list,
-            // since -1 would ask for ElementAt(-2) and throw.
-            if (index == 0)
-                Settings = deviceNotifications.contactList.Last();
+            // Wraps from the first contact, or from one not in the list, to the last; with no stored
+            // contact it stays.
+            if (index <= 0)
+                Settings = deviceNotifications.contactList.LastOrDefault() ?? _settings;
             else
                 Settings = deviceNotifications.contactList.ElementAt(index - 1);
         }
@@ -158,9 +158,9 @@ namespace TViewClient_A
             var index = deviceNotifications.contactList.IndexOf(_settings);
 
             deviceNotifications.contactList.Remove(_settings);
-            // After removal the previous contact is shown. Deleting the first one leaves a blank
-            // contact with no sensor entries, unlike AddNewContact.
-            if (index == 0)
+            // After removal the previous contact is shown. Deleting the first one, or one not in the
+            // list, leaves a blank contact with no sensor entries, unlike AddNewContact.
+            if (index <= 0)
                 Settings = new TV2ContactNotificationSettings(DateTime.Now.Ticks);
             else
                 Settings = deviceNotifications.contactList.ElementAt(index - 1);

@@ -34,8 +34,7 @@ namespace TViewClient_A
             {
                 case SimpleInputType.Email:
                     string rfc822EmailPattern = @"^[a-zA-Z][\w\.-]*[a-zA-Z0-9]@[a-zA-Z0-9][\w\.-]*[a-zA-Z0-9]\.[a-zA-Z][a-zA-Z\.]*[a-zA-Z]$";
-                    string rfc5322EmailPattern = @"^[A - Z0 - 9._ % +-]{ 1,64}@(?:[A - Z0 - 9 -]{ 1,63}\.){ 1,125}
-                    [A-Z]{ 2,63}$";
+                    string rfc5322EmailPattern = @"(?i)^[A-Z0-9._%+-]{1,64}@(?:[A-Z0-9-]{1,63}\.){1,125}[A-Z]{2,63}$";
                     if (!System.Text.RegularExpressions.Regex.IsMatch(txtAnswer.Text, rfc822EmailPattern) &&
                         !System.Text.RegularExpressions.Regex.IsMatch(txtAnswer.Text, rfc5322EmailPattern))
                     {

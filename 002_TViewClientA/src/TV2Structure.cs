@@ -46,8 +46,9 @@ namespace TViewClient_A
 
             TViewServerResponse response = TViewServerCommHandler.Instance.SendRecieve(getRequest);
 
-            // The cast throws if the server replies with any type other than TViewCurrentInfo.
-            currentDevice = ((TViewCurrentInfo)response).Info;
+            // Any reply other than TViewCurrentInfo (an error, an expired session) keeps the device
+            // as it was.
+            currentDevice = (response as TViewCurrentInfo)?.Info ?? currentDevice;
         }
 
 

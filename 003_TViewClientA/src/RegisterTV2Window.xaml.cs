@@ -298,6 +298,13 @@ namespace TViewClient_A
             TViewService.TViewRegisterTV2 outmsg = msg;
             var result = TViewServerCommHandler.Instance.SendRecieve(outmsg);
 
+            // No reply: the window stays open for another try.
+            if (result == null)
+            {
+                System.Windows.Forms.MessageBox.Show("TView Server is unreachable.");
+                return;
+            }
+
             // For a register request, this reply type means success. Any other type is reported by
             // name and the window still closes.
             if (result.GetType() == typeof(TViewService.TViewIPRegistered))
@@ -400,8 +407,8 @@ namespace TViewClient_A
             //Process Server/Client comm
             var result = TViewServerCommHandler.Instance.SendRecieve(msg);
 
-            //Success condition
-            if (result.GetType() == typeof(TViewService.TViewDeviceRemoved) && ((TViewService.TViewDeviceRemoved)result).success == true)
+            //Success condition; no reply is a failure
+            if (result != null && result.GetType() == typeof(TViewService.TViewDeviceRemoved) && ((TViewService.TViewDeviceRemoved)result).success == true)
                 {
                     System.Windows.Forms.MessageBox.Show("Device Removed");
                     UpdateTV2List?.Invoke(this, EventArgs.Empty);

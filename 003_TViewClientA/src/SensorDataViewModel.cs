@@ -1674,7 +1674,7 @@ namespace TViewClient_A
         }
         private void ConvertAllToF()
         {
-            // Only channel 0 points, extremes and limits are rescaled here.
+            // The points, extremes and limits of each temperature channel are rescaled here.
             if (_chan0type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
             {
 
@@ -1694,6 +1694,17 @@ namespace TViewClient_A
                 maxViewValues[0] = ConvertCurrentReadingToF(maxViewValues[0]);
                 Chan0MaxViewLimit = ConvertCurrentReadingToF(Chan0MaxViewLimit);
                 Chan0MinViewLimit = ConvertCurrentReadingToF(Chan0MinViewLimit);
+            }
+            if (_chan1type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
+            {
+                foreach (DateTimePoint point in _observableValuesChan1)
+                {
+                    point.Value = ConvertCurrentReadingToF((double)point.Value);
+                }
+                minViewValues[1] = ConvertCurrentReadingToF(minViewValues[1]);
+                maxViewValues[1] = ConvertCurrentReadingToF(maxViewValues[1]);
+                Chan1MaxViewLimit = ConvertCurrentReadingToF(Chan1MaxViewLimit);
+                Chan1MinViewLimit = ConvertCurrentReadingToF(Chan1MinViewLimit);
 
             }
             
@@ -1714,6 +1725,17 @@ namespace TViewClient_A
                 maxViewValues[0] = ConvertCurrentReadingToC(maxViewValues[0]);
                 Chan0MaxViewLimit = ConvertCurrentReadingToC(Chan0MaxViewLimit);
                 Chan0MinViewLimit = ConvertCurrentReadingToC(Chan0MinViewLimit);
+            }
+            if (_chan1type.Equals(TViewDeviceChannelType.TEMPERATURE.ToString()))
+            {
+                foreach (DateTimePoint point in _observableValuesChan1)
+                {
+                    point.Value = ConvertCurrentReadingToC((double)point.Value);
+                }
+                minViewValues[1] = ConvertCurrentReadingToC(minViewValues[1]);
+                maxViewValues[1] = ConvertCurrentReadingToC(maxViewValues[1]);
+                Chan1MaxViewLimit = ConvertCurrentReadingToC(Chan1MaxViewLimit);
+                Chan1MinViewLimit = ConvertCurrentReadingToC(Chan1MinViewLimit);
             }
         }
         private double ConvertCurrentReadingToF(double value)
