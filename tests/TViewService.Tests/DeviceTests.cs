@@ -111,10 +111,10 @@ namespace TViewService.Tests
             {
                 // the download thread of a device registered now runs under that culture too
                 service.RegisterNewDevice(session, "TV2000321");
-                ServiceFixture.WaitFor(() => ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000321" }))
-                    .Info.Sensors[0].Channels[0].LastReading != 0);
-                Assert.InRange(((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000321" }))
-                    .Info.Sensors[0].Channels[0].LastReading, 18, 24);
+                double reading = 0;
+                ServiceFixture.WaitFor(() => (reading = ((TViewDeviceInfo)service.Send(new TViewGetActiveDevice { SessionId = session, SerialNumber = "TV2000321" }))
+                    .Info.Sensors[0].Channels[0].LastReading) != 0);
+                Assert.InRange(reading, 18, 24);
                 TViewTV2DeviceDetail detail = new TViewTV2DeviceDetail(new TViewTV2Tokenizer(TViewTV2CommHandler.Instance.SendRecieve("127.0.0.1:" + service.DevicePort,
                     TViewTV2CommHandler.Instance.BuildHTTPRequest(TViewTV2CommHandler.Instance.BuildSensorInfoRequest()))).Lines);
                 Assert.Equal(327.67, detail.Sensors.First().ChannelInfo[0].MaxRange);
